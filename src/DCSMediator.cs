@@ -2,18 +2,18 @@ using ASWpfAppNavigator;
 
 namespace WelvaTo
 {
-    public class DCSMediator : Mediator
+    public class DCSMediator : ASWpfAppNavigator.Mediator
     {
         /// <summary>
         /// One shared instance, created when the type is first used. Every AsDialogViewModelBase
         /// passes it to ViewModelBase.
         /// </summary>
-        private static readonly Mediator _Instance = new Mediator();
+        private static readonly ASWpfAppNavigator.Mediator _Instance = new ASWpfAppNavigator.Mediator();
 
         public DCSMediator()
         {
         }
-        public static Mediator Instance
+        public static ASWpfAppNavigator.Mediator Instance
         {
             get
             {

@@ -186,7 +186,7 @@ namespace WelvaTo.Utilities
         /// Decodes Base64 into a frozen WPF image scaled to a 200-pixel height. Freezing lets it
         /// cross threads.
         /// </summary>
-        public static BitmapImage StringToBitmapImage(string i_Base64String)
+        public static BitmapImage StringToBitmapImage(this string i_Base64String)
         {
             if (i_Base64String != null)
             {

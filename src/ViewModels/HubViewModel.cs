@@ -114,10 +114,6 @@ namespace WelvaTo.ViewModels
                     {
                         VisualStateName = contents;
                     }
-                    // Runs unconditionally, so any CHANGESTATE message ends in "ProjectViewState",
-                    // whatever its contents.
-                    VisualStateName = "ProjectViewState";
-
                     break;
 
                 case MediatorMessages.LAYOUTDESIGNLANGUAGECHANGED:
