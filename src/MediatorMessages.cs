@@ -49,7 +49,3 @@ namespace WelvaTo.DataAccessLayer
 namespace WelvaTo.Exceptions
 {
 }
-
-namespace WelvaTo.DragDrop
-{
-}
