@@ -88,32 +88,14 @@ namespace WAIASDCSStringsLibrary
         }
 
         /// <summary>
-        /// Opens the embedded Strings.{code}.xml. MSBuild may take the code in the file name for a
-        /// culture and move the file into a satellite assembly as Strings.xml, so that place is
-        /// tried when this assembly does not hold the file. Returns null when neither does.
+        /// Opens the embedded Strings.{code}.xml, or returns null when this assembly does not hold it.
         /// </summary>
         private static Stream OpenTable(Assembly assembly, string code)
         {
             string suffix = ".Strings." + code + ".xml";
             string name = assembly.GetManifestResourceNames()
                 .FirstOrDefault(n => n.EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
-            if (name != null)
-            {
-                return assembly.GetManifestResourceStream(name);
-            }
-
-            try
-            {
-                Assembly satellite = assembly.GetSatelliteAssembly(new CultureInfo(code));
-                name = satellite.GetManifestResourceNames()
-                    .FirstOrDefault(n => n.EndsWith(".Strings.xml", StringComparison.OrdinalIgnoreCase));
-                return name == null ? null : satellite.GetManifestResourceStream(name);
-            }
-            catch (IOException)
-            {
-                // FileNotFoundException and FileLoadException: there is no satellite assembly.
-                return null;
-            }
+            return name == null ? null : assembly.GetManifestResourceStream(name);
         }
 
         /// <summary>
