@@ -14,6 +14,7 @@ using WelvaTo.Utilities;
 using WAIASDCSStringsLibrary;
 using WAIASDCSUIManager;
 using DCSUIComponent;
+using DCS_Common.UIManager;
 
 namespace WelvaTo.ViewModels
 {
@@ -266,16 +267,15 @@ namespace WelvaTo.ViewModels
             if (message.MessageID == 600)
             {
                 // Message 600 carries the project selected at design time. The project's items are
-                // then read from Personal\Automation Server System\DCS Files\<ProjectName>.xml.
+                // then read from <ProjectName>.xml in the DCS files folder.
                 DcsProject proj = message.MessageContents as DcsProject;
                 if (proj != null)
                 {
                     CurrentProject = proj;
 
                     // DCS file path
-                    string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Automation Server System");
-                    folderPath = Path.Combine(folderPath, "DCS Files");
-                    var filePath = folderPath + "\\" + CurrentProject.ProjectName + ".xml";
+                    string folderPath = Utility.GetDefaultDcsFilesPath();
+                    var filePath = Path.Combine(folderPath, CurrentProject.ProjectName + ".xml");
 
                     // Load from project file
                     DcsProject dcsProj = DCSUIManager.Instance.ReadProjectFile(filePath);
@@ -355,21 +355,19 @@ namespace WelvaTo.ViewModels
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture)
                                         + " , "
                                         + StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
-                    // The message is built from the name typed in the edit fields, not from
-                    // oldItemName.
-                    ShowEditInUsedItemMessage(ItemName, used);
+                    ShowEditInUsedItemMessage(oldItemName, used);
                     return;
                 }
                 if (istUsed)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture);
-                    ShowEditInUsedItemMessage(ItemName, used);
+                    ShowEditInUsedItemMessage(oldItemName, used);
                     return;
                 }
                 if (isInUsed)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
-                    ShowEditInUsedItemMessage(ItemName, used);
+                    ShowEditInUsedItemMessage(oldItemName, used);
                     return;
                 }
 
@@ -418,19 +416,19 @@ namespace WelvaTo.ViewModels
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture)
                                         + " , "
                                         + StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
-                    ShowConfigItemInUseMessage(ItemName, used);
+                    ShowConfigItemInUseMessage(itemName, used);
                     return;
                 }
                 if (istUsed)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture);
-                    ShowConfigItemInUseMessage(ItemName, used);
+                    ShowConfigItemInUseMessage(itemName, used);
                     return;
                 }
                 if (isInUsed)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
-                    ShowConfigItemInUseMessage(ItemName, used);
+                    ShowConfigItemInUseMessage(itemName, used);
                     return;
                 }
 
@@ -732,6 +730,9 @@ namespace WelvaTo.ViewModels
 
             this.IsDirty = false;
 
+            // Write the project file with the saved items
+            PostMediatorMessage((int)DCSMessageID.SaveProject, null);
+
             // Data items rework
             PostMediatorMessage(700, null);
         }
@@ -808,9 +809,9 @@ namespace WelvaTo.ViewModels
             foreach (var item in list)
             {
                 ViewModelList.Add(item);
-                // Selects the newly added row by name. This relies on FoundFromList above, which
-                // keeps names unique.
-                if (item.ItemName == ItemName)
+                // Selects the newly added row. Clearing the list may have cleared the selection
+                // and with it the edit fields.
+                if (item == vm)
                 {
                     SelectedCfgItem = item;
                 }
