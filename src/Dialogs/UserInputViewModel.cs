@@ -134,17 +134,17 @@ namespace WelvaTo.Dialogs
         #region Command Delegates
 
         /// <summary>
-        /// Only keys are required, never values. With the second row shown, keys 1 and 2 must be
-        /// non-empty; key 3 is never checked even when its row is visible.
+        /// The typed values are required. With the second row shown, values 1 and 2 must be
+        /// non-empty; value 3 is never checked even when its row is visible.
         /// </summary>
         private bool CanAccept()
         {
             if (!Visible)
             {
-                return !string.IsNullOrEmpty(FieldKey1);
+                return !string.IsNullOrEmpty(FieldValue1);
             }
 
-            return !string.IsNullOrEmpty(FieldKey1) && !string.IsNullOrEmpty(FieldKey2);
+            return !string.IsNullOrEmpty(FieldValue1) && !string.IsNullOrEmpty(FieldValue2);
         }
 
         private void OnAccept()
