@@ -37,6 +37,7 @@ namespace WelvaTo.StateMachine
         private bool _isTransition;
         private bool _isAction;
         private bool _isTrigger;
+        private AS_State _stateInWarning;
 
         #region Singleton
 
@@ -363,8 +364,8 @@ namespace WelvaTo.StateMachine
 
                     // populate tree
                     PopulateStateMachineTree(CurrentStateMachine);
-                    // Must run after CurrentStateMachine is set: the project file is located by
-                    // the state machine name.
+                    // Must run after CurrentProject is set: the project file is located by the
+                    // project name.
                     SetSystemAndConfigData();
                     // Cleared because the old selection belongs to the previous project's tree.
                     SelectedItem = null;
@@ -404,15 +405,12 @@ namespace WelvaTo.StateMachine
         #region Private methods
 
         /// <summary>
-        /// Reads {My Documents}\Automation Server System\DCS Files\{name}.xml, e.g. name " Cell1 "
-        /// reads "...\DCS Files\Cell1.xml". If the file yields no project the previous snapshot and
-        /// items are kept.
+        /// Reads the project's own file, {DCS files folder}\{project name}.xml, where the project
+        /// list writes it. If the file yields no project the previous snapshot and items are kept.
         /// </summary>
         private void SetSystemAndConfigData()
         {
-            string files = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Automation Server System");
-            files = Path.Combine(files, "DCS Files");
-            string filePath = files + @"\" + StateMachineName.Trim() + ".xml";
+            string filePath = Path.Combine(Utility.GetDefaultDcsFilesPath(), CurrentProject.ProjectName + ".xml");
             DcsProject project = DCSUIManager.Instance.ReadProjectFile(filePath);
             if (project != null)
             {
@@ -499,7 +497,9 @@ namespace WelvaTo.StateMachine
                     // is found even after renaming.
                     StateViewModel state = States.FirstOrDefault(v => v.CurrentState.db_ID == vm.CurrentState.db_ID);
                     vm.CurrentState.Name = vm.FieldValue1;
-                    vm.CurrentState.Type = Utility.StringToStateType(vm.FieldValue2);
+                    // The dialog offers no fault or input type, so such a state keeps its own.
+                    if (vm.TypesList.Contains(vm.FieldValue2))
+                        vm.CurrentState.Type = Utility.StringToStateType(vm.FieldValue2);
                     vm.CurrentState.RemoveEvents = vm.RemoveEvents;
                     vm.CurrentState.Comments = vm.Comments;
 
@@ -527,6 +527,7 @@ namespace WelvaTo.StateMachine
             }
             else
             {
+                _stateInWarning = vm == null ? null : vm.CurrentState;
                 ShowWarningMessage(name);
             }
         }
@@ -562,8 +563,8 @@ namespace WelvaTo.StateMachine
         }
 
         /// <summary>
-        /// OK reopens the state dialog: in edit mode when a state is selected, otherwise as a new
-        /// state, losing the values typed before.
+        /// OK reopens the state dialog in the mode of the one that failed: editing the same state,
+        /// or adding a new one, losing the values typed before.
         /// </summary>
         private void WarningDialog_Closed(object sender, EventArgs e)
         {
@@ -575,15 +576,7 @@ namespace WelvaTo.StateMachine
             if (dlg.DialogResult == false || !dlg.DialogResult.HasValue)
                 return;
 
-            if (SelectedItem is StateViewModel)
-            {
-                StateViewModel stateVM = SelectedItem as StateViewModel;
-                ShowStateDialog(false, stateVM.CurrentState);
-            }
-            else
-            {
-                ShowStateDialog(true, null);
-            }
+            ShowStateDialog(_stateInWarning == null, _stateInWarning);
         }
 
         /// <summary>
@@ -769,8 +762,7 @@ namespace WelvaTo.StateMachine
                 }
                 else
                 {
-                    // Edits that keep the same destination are dropped, including a changed
-                    // comment.
+                    vm.CurrentTransition.Comments = vm.Comments;
                     if (vm.CurrentTransition.destinationName != destName)
                     {
                         // Name match here is exact, unlike the case-insensitive rename matching;
@@ -780,13 +772,11 @@ namespace WelvaTo.StateMachine
                         {
                             vm.CurrentTransition.destinationState = vmState.CurrentState;
                             vm.CurrentTransition.destinationName = destName;
-                            vm.CurrentTransition.Comments = vm.Comments;
                         }
                         else
                         {
                             vm.CurrentTransition.destinationState = null;
                             vm.CurrentTransition.destinationName = string.Empty;
-                            vm.CurrentTransition.Comments = vm.Comments;
                         }
 
                         TransitionViewModel item = SelectedItem as TransitionViewModel;
@@ -802,9 +792,9 @@ namespace WelvaTo.StateMachine
                                 stageVM.Children.Insert(index, item);
                             }
                         }
-
-                        PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
                     }
+
+                    PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
                 }
             }
         }
@@ -986,6 +976,7 @@ namespace WelvaTo.StateMachine
                     transStage.TransitionList.Add(trans);
                     vmTrans = new TransitionViewModel(trans, vmStage, 0);
                     vmStage.Children.Add(vmTrans);
+                    AddTransitionChildren(vmTrans);
                     SelectedItem.IsExpanded = true;
 
                     PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
@@ -1013,6 +1004,7 @@ namespace WelvaTo.StateMachine
 
                     TransitionViewModel vmTrans = new TransitionViewModel(trans, vmStage, 0);
                     vmStage.Children.Add(vmTrans);
+                    AddTransitionChildren(vmTrans);
                     SelectedItem.IsExpanded = true;
 
                     PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
@@ -1201,7 +1193,7 @@ namespace WelvaTo.StateMachine
                 removed = RemoveActions(actions);
             }
 
-            SelectedItem = null;
+            SetSelectedItem(null);
             if (removed)
                 PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
         }

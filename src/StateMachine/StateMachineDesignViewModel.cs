@@ -301,9 +301,8 @@ namespace WelvaTo.StateMachine
 
             dialog.Closed -= UnsavedChangesDialog_Closed;
 
-            // Only an explicit false result means cancel, so the user stays on the designer; a
-            // null result falls through to the Yes/No check.
-            if (dialog.DialogResult == false)
+            // Cancel, or closing the window without an answer, keeps the user on the designer.
+            if (dialog.DialogResult != true)
             {
                 return;
             }

@@ -243,6 +243,8 @@ namespace WelvaTo.StateMachine
             OnPropertyChanged("EventData");
             OnPropertyChanged("CopyTitle");
             OnPropertyChanged("PasteTitle");
+            OnPropertyChanged("Comments");
+            OnPropertyChanged("Disabled");
             OnPropertyChanged("DisableTitle");
         }
         #region IMediator
@@ -889,6 +891,7 @@ namespace WelvaTo.StateMachine
                     StageViewModel vmStage = SelectedItem as StageViewModel;
                     return (vmStage.CurrentStage.Type != DCS_StageType.TRANSITION);
                 }
+                return (SelectedItem is ActionsViewModel);
             }
             else if (DcsSmClipboard.SourceItem is TriggerViewModel)
             {

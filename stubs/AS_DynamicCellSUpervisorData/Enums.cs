@@ -110,8 +110,9 @@ namespace AS_DynamicCellSUpervisorData
     public enum DCS_DataAction
     {
         NOACTION,
-        Equal,
-        Equals = Equal,
+        ASSIGN,
+        Equal = ASSIGN,
+        Equals = ASSIGN,
         PlusEqual,
         PlusEquals = PlusEqual,
         MinusEqual,
