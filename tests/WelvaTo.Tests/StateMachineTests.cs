@@ -23,7 +23,7 @@ namespace WelvaTo.Tests
         private static DcsProject Project(string folder)
         {
             DcsProject project = new DcsProject("Cell") { FilePath = folder, StateMachine = new AS_StateMachine("Cell", null, null) };
-            project.ConfigurationItems.Add(new AsCfgItem { Name = "Speed" });
+            project.ConfigurationItems.Add(new AsCfgItem { Name = "Speed", ValueType = "INT", DefaultValue = "0" });
             AS_State idle = NewState("Idle"), run = NewState("Run");
             project.StateMachine.StateList.AddRange(new[] { idle, run });
             ((AS_ActionStage)idle.StageList[0]).ActionList.AddRange(new[] { Action("Count"), Action("Total") });
