@@ -31,7 +31,7 @@ namespace WelvaTo.Behavior
 
         public void Remove()
         {
-            Visibility = Visibility.Collapsed;
+            _adornerLayer.Remove(this);
         }
 
         protected override void OnRender(DrawingContext i_DrawingContext)

@@ -111,8 +111,8 @@ namespace WelvaTo.ViewModels
 
 
         /// <summary>
-        /// Registers for the layout-open messages (200–202), tab add and remove (401, 402) and
-        /// culture change (103).
+        /// Registers for the layout-open messages (200–202), tab add and remove (401, 402), tab
+        /// selection (301) and culture change (103).
         /// </summary>
         public AvailableTabsViewModel()
             : base(DCSMediator.Instance)
@@ -129,6 +129,7 @@ namespace WelvaTo.ViewModels
             MediatorRegister(202);
             MediatorRegister(401);
             MediatorRegister(402);
+            MediatorRegister(301);
             MediatorRegister(103);
            
         }
@@ -178,6 +179,16 @@ namespace WelvaTo.ViewModels
                 {
                     // The index must be within range, or RemoveAt throws.
                     ViewModelList.RemoveAt(index.Value);
+                }
+            }
+            //Follow the tab selected elsewhere; selecting it here posts 301 once more
+            else if (message.MessageID == 301)
+            {
+                var tab = message.MessageContents as DCSUITab;
+                var vm = tab == null ? null : ViewModelList.FirstOrDefault(t => t.CurrentTab.Name == tab.Name);
+                if (vm != null && vm != _selected)
+                {
+                    Selected = vm;
                 }
             }
             else if (message.MessageID == 103)

@@ -10,6 +10,7 @@ using WelvaTo.Utilities;
 using WAIASDCSStringsLibrary;
 using WAIASDCSUIManager;
 using System.Globalization;
+using DCS_Common.UIManager;
 
 namespace WelvaTo.ViewModels
 {
@@ -110,6 +111,8 @@ namespace WelvaTo.ViewModels
             {
                 _selectedTab = value;
                 OnPropertyChanged("SelectedTab");
+                // The shared canvas shows the selected tab.
+                Canvas.CurrentTab = value;
             }
         }
 
@@ -140,13 +143,14 @@ namespace WelvaTo.ViewModels
             AddTabCommand = new RelayCommand<string>(OnAddTab);
 
             // Subscribes to the message IDs handled in OnMediatorMessageReceived: 201 and 202 for
-            // a layout, 301 and 302 for a tab selection or move, 403 for a rename and 103 for a
-            // language change.
+            // a layout, 301 and 302 for a tab selection or move, 403 for a rename, 207 for a
+            // layout change and 103 for a language change.
             MediatorRegister(201);
             MediatorRegister(202);
             MediatorRegister(301);
             MediatorRegister(302);
             MediatorRegister(403);
+            MediatorRegister(207);
             MediatorRegister(103);
         }
         
@@ -195,7 +199,8 @@ namespace WelvaTo.ViewModels
                     // SelectedTabIndex from re-entering this handler.
                     if (tabItem != null && SelectedTab != tabItem)
                     {
-                        SelectedTab = tabItem;
+                        // The layout's own tab of that name: the list sends copies.
+                        SelectedTab = _tabsList.FirstOrDefault(t => t.Name == tabItem.Name) ?? tabItem;
                         SelectedTabIndex = GetTabIndex(tabItem.Name);
                     }
                     return;
@@ -218,11 +223,15 @@ namespace WelvaTo.ViewModels
                         }
                         if (tabIndex != -1 && currentTabItem != null)
                         {
+                            // Taken before the removal, which may change the strip's selection.
+                            var movedTab = _tabsList[tabIndex];
                             TabCollection.RemoveAt(tabIndex);
                             _tabsList.RemoveAt(tabIndex);
+                            TabCollection.Insert(tabIndexPost.Value, currentTabItem);
+                            _tabsList.Insert(tabIndexPost.Value, movedTab);
+                            // The moved tab stays the selected one in the strip.
+                            SelectedTabIndex = tabIndexPost.Value;
                         }
-                        TabCollection.Insert(tabIndexPost.Value, currentTabItem);
-                        _tabsList.Insert(tabIndexPost.Value, SelectedTab);
 
                         //Update tabIndex for all tabs
                         int counter = 0;
@@ -241,7 +250,15 @@ namespace WelvaTo.ViewModels
                     {
                         // Only the tab whose Tag equals the incoming tab's Name is relabelled.
                         UpdateTab(tab);
+                        // The list renames a copy; the layout's own tab takes the name.
+                        foreach (var layoutTab in _tabsList.Where(t => t.Name == tab.Name))
+                            layoutTab.DisplayName = tab.DisplayName;
+                        PostMediatorMessage(207, null);
                     }
+                    return;
+                case 207:
+                    // Every change of the layout is written to the project file.
+                    PostMediatorMessage((int)DCSMessageID.LayoutChanged, CurrentLayout);
                     return;
                 case 103:
                     var ci = message.MessageContents as CultureInfo;
@@ -425,13 +442,14 @@ namespace WelvaTo.ViewModels
                                   Tag = newTab.Name
                               };
             TabCollection.Add(tabItem);
+            // Listeners are told of the new tab before its selection and the general change
+            // notice 207, so the tab list can select it too.
+            PostMediatorMessage(401, newTab);
             // SelectedTab is set before the index, so the 301 message posted by the index setter
             // carries the new tab.
             SelectedTab = newTab;
             SelectedTabIndex = TabCollection.Count - 1;
 
-            // Listeners are told of the new tab before the general change notice 207.
-            PostMediatorMessage(401, newTab);
             PostMediatorMessage(207, null);
         }
 
@@ -501,9 +519,9 @@ namespace WelvaTo.ViewModels
             }
             else
             {
-                // For a new layout the current list is emptied and attached to the layout, so
-                // later additions go into that layout.
-                _tabsList.Clear();
+                // For a new layout a new empty list is attached to the layout, so later additions
+                // go into that layout.
+                _tabsList = new List<DCSUITab>();
                 CurrentLayout.Tabs = _tabsList;
             }
             if (_tabsList.Count > 0)

@@ -49,6 +49,12 @@ namespace WelvaTo.ViewModels
                     Children.Add(new ImageViewModel(this));
                     Children.Add(new FrameViewModel(this));
                     break;
+                case ElementType.Components:
+                    foreach (var name in CurrentCategory.Components)
+                    {
+                        Children.Add(new ComponentViewModel(name, this));
+                    }
+                    break;
             }
         }
     }

@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using ASWpfAppNavigator;
 using System.Globalization;
 using System.IO;
+using WelvaTo.Utilities;
 
 namespace WelvaTo.ViewModels
 {
@@ -88,11 +89,10 @@ namespace WelvaTo.ViewModels
 
         private void SetSystemAndConfigData()
         {
-            string destinationDir = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Automation Server System");
-            destinationDir = Path.Combine(destinationDir, "DCS Files");
-            // The project is read back from the user's Documents folder by name, e.g. "Line1"
-            // gives Documents\Automation Server System\DCS Files\Line1.xml.
-            var fileName = destinationDir + @"\" + ProjectName + ".xml";
+            string destinationDir = Utility.GetDefaultDcsFilesPath();
+            // The project is read back from the folder the projects are written to, by name, e.g.
+            // "Line1" gives <DCS files folder>\Line1.xml.
+            var fileName = Path.Combine(destinationDir, ProjectName + ".xml");
             DcsProject opendProject = DCSUIManager.Instance.ReadProjectFile(fileName);
             // When the file cannot be read or has no snapshot, the lists from the previous project
             // stay in place.

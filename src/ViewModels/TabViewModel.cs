@@ -58,6 +58,7 @@ namespace WelvaTo.ViewModels
 
         void IDragable.Remove(object data)
         {
+            AvailableTabsViewModel.Instance().Remove(this);
         }
     }
 }
