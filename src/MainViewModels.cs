@@ -18,6 +18,7 @@ namespace WelvaTo
             StateMachineDesign = new StateMachineDesignViewModel();
             ConfigurationPortal = new ConfigurationPortalViewModel();
             CanvasContainer = new CanvasContainerViewModel();
+            Canvas = CanvasViewModel.Instance();
             AvailableTabs = new AvailableTabsViewModel();
             LayoutElements = new LayoutElementsViewModel();
             LayoutOperationPanel = new LayoutOperationPanelViewModel();
@@ -41,6 +42,8 @@ namespace WelvaTo
         public ConfigurationPortalViewModel ConfigurationPortal { get; private set; }
 
         public CanvasContainerViewModel CanvasContainer { get; private set; }
+
+        public CanvasViewModel Canvas { get; private set; }
 
         public AvailableTabsViewModel AvailableTabs { get; private set; }
 

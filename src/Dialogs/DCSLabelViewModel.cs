@@ -78,12 +78,18 @@ namespace WelvaTo.Dialogs
 
         /// <summary>
         /// Derived on every read from SelectedColor, so it raises no change notification of its
-        /// own.
+        /// own. The localized name is turned into the English one at its place in ColorList.
         /// </summary>
         public string TextColor
         {
-            get { return Utility.StringToColorCode(SelectedColor); }
+            get
+            {
+                int index = ColorList.IndexOf(SelectedColor);
+                return Utility.StringToColorCode(index < 0 ? null : ColorNames[index]);
+            }
         }
+
+        private static readonly string[] ColorNames = { "Black", "Red", "Green", "Blue", "Yellow", "Orange" };
 
         public List<string> ColorList { get; set; }
 
@@ -164,7 +170,7 @@ namespace WelvaTo.Dialogs
 
         /// <summary>
         /// Colour names are localized, so SelectedColor holds a display string, not a fixed colour
-        /// key; TextColor converts it. The list always has six entries, so index 0 is safe and
+        /// key; TextColor converts it. The order is that of ColorNames. The list always has six entries, so index 0 is safe and
         /// resets the choice to the first colour.
         /// </summary>
         private void InitializeColorList()
@@ -204,9 +210,7 @@ namespace WelvaTo.Dialogs
             OnPropertyChanged("ColorTitle");
             OnPropertyChanged("BoldTitle");
             OnPropertyChanged("ItalicTitle");
-            // This name does not match the UnderlineTitle property, so no binding is refreshed by
-            // it.
-            OnPropertyChanged("UnderlinelTitle");
+            OnPropertyChanged("UnderlineTitle");
             OnPropertyChanged("FontSizeTitle");
         }
         #endregion

@@ -9,7 +9,11 @@ namespace WelvaTo.Utilities
 {
     public static class ScreenCaptureHelper
     {
-        public static UIElement CurrentElement;
+        /// <summary>
+        /// The layout canvas (a UIElement), set by its view; held as object so that asking
+        /// whether it is set names no WPF type.
+        /// </summary>
+        public static object CurrentElement;
 
         /// <summary>
         /// Renders the element at the given scale to PNG bytes at 96 dpi. A 200x100 element at

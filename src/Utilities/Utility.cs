@@ -303,8 +303,7 @@ namespace WelvaTo.Utilities
                 case "Color [Gray]":
                     return "#FF808080";
                 default:
-                    // Unlike the other results, the fallback has no leading '#'.
-                    return "FF000000";
+                    return "#FF000000";
             }
         }
 

@@ -123,7 +123,7 @@ namespace WelvaTo.ViewModels
             {
                 _displayName = value;
                 OnPropertyChanged("DisplayName");
-                // The text is written to the model without posting a message.
+                // A changed text is written to the model and posts 207.
                 UpdateDisplayName(_displayName);
             }
         }
@@ -197,8 +197,7 @@ namespace WelvaTo.ViewModels
             {
                 _fontSize = value;
                 OnPropertyChanged("FontSize");
-                // Font size is the only text attribute here that posts 207, and only when it
-                // changes.
+                // Font size posts 207, like the text, only when it changes.
                 UpdateFontSize(_fontSize);
             }
         }
@@ -270,11 +269,12 @@ namespace WelvaTo.ViewModels
         #region Private Methods
         private void UpdateDisplayName(string data)
         {
-            if (this.CurrentLabel != null)
+            if (this.CurrentLabel != null && this.CurrentLabel.Text != data)
             {
                 // Assigns whatever is given, including empty text. The "Group1" substitution
                 // happens only in the constructor.
                 this.CurrentLabel.Text = data;
+                PostMediatorMessage(207, null);
             }
         }
 
@@ -299,8 +299,8 @@ namespace WelvaTo.ViewModels
 
         private void UpdateBold(bool data)
         {
-            // Bold, italic and underline reach the model silently; only origin and font size post
-            // 207.
+            // Bold, italic and underline reach the model silently; only text, origin and font size
+            // post 207.
             if (this.CurrentLabel != null)
             {
                 this.CurrentLabel.Bold = data;

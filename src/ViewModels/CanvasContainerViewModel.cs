@@ -110,6 +110,7 @@ namespace WelvaTo.ViewModels
             {
                 _selectedTab = value;
                 OnPropertyChanged("SelectedTab");
+                Canvas.CurrentTab = value;
             }
         }
 

@@ -669,13 +669,13 @@ namespace WelvaTo.ViewModels
                     IsImage = false;
                     IsConnection = false;
 
-                    // SelectedImage is not reset in this branch.
                     SelectedCheckbox = SelectedItem as CCheckboxViewModel;
                     SelectedFrame = null;
                     SelectedLabel = null;
                     SelectedLed = null;
                     SelectedTextAndBox = null;
                     SelectedTextblock = null;
+                    SelectedImage = null;
                     SelectedConnection = null;
                 }
                 else if (SelectedItem is CImageViewModel)

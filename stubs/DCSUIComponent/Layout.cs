@@ -119,7 +119,7 @@ namespace DCSUIComponent
     /// <summary>
     /// An element of a tab.
     /// </summary>
-    [XmlInclude(typeof(DCSUIItemTextBox)), XmlInclude(typeof(DCSUIItemCheckbox)), XmlInclude(typeof(DCSUILabel)), XmlInclude(typeof(DCSUIImage)), XmlInclude(typeof(DCSUIConnection))]
+    [XmlInclude(typeof(DCSUIItemTextBox)), XmlInclude(typeof(DCSUIItemCheckbox)), XmlInclude(typeof(DCSUILabel)), XmlInclude(typeof(DCSUIImage)), XmlInclude(typeof(DCSUIConnection)), XmlInclude(typeof(DCSUIFrame)), XmlInclude(typeof(DCSUILed))]
     public class DCSUIItem
     {
         public string Name { get; set; }
@@ -238,6 +238,48 @@ namespace DCSUIComponent
         public int OriginY { get; set; }
 
         public string TextColor { get; set; }
+
+        public int FontSize { get; set; }
+
+        public bool Bold { get; set; }
+
+        public bool Italic { get; set; }
+
+        public bool Underline { get; set; }
+    }
+
+    /// <summary>
+    /// A frame: a coloured rectangle that groups elements.
+    /// </summary>
+    public class DCSUIFrame : DCSUIItem
+    {
+        public int OriginX { get; set; }
+
+        public int OriginY { get; set; }
+
+        public int Width { get; set; }
+
+        public int Height { get; set; }
+
+        public string Color { get; set; }
+    }
+
+    /// <summary>
+    /// An LED: shows a yes/no value in its on or off colour, with its name as text.
+    /// </summary>
+    public class DCSUILed : DCSUIItem
+    {
+        public string DisplayName { get; set; }
+
+        public int OriginX { get; set; }
+
+        public int OriginY { get; set; }
+
+        public string TextColor { get; set; }
+
+        public string OnColor { get; set; }
+
+        public string OffColor { get; set; }
 
         public int FontSize { get; set; }
 
