@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using WelvaTo.Behavior;
 using WelvaTo.Dialogs;
 using WelvaTo.Utilities;
-using WAIASDCSUIManager;
 
 namespace WelvaTo.ViewModels
 {
@@ -231,11 +230,10 @@ namespace WelvaTo.ViewModels
         /// </summary>
         private static DCSUIItem NewItem(object data, int x, int y)
         {
-            TreeViewItemViewModel entry = data as TreeViewItemViewModel;
-            CategoryViewModel category = entry == null ? null : entry.Parent as CategoryViewModel;
-            if (category != null && category.CurrentCategory.CategoryType == ElementType.Components)
+            ComponentViewModel component = data as ComponentViewModel;
+            if (component != null)
             {
-                return new DCSUIConnection { Name = entry.Name, ComponentName = entry.Name, ConnectionState = string.Empty, OriginX = x, OriginY = y, TextColor = "#FF000000", FontSize = 14 };
+                return new DCSUIConnection { Name = component.Name, ComponentName = component.Name, ConnectionState = string.Empty, OriginX = x, OriginY = y, TextColor = "#FF000000", FontSize = 14 };
             }
             EventViewModel ev = data as EventViewModel;
             if (ev != null)

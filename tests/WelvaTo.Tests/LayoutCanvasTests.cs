@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using ASSystemDataHelper;
 using DCSUIComponent;
@@ -15,20 +16,27 @@ namespace WelvaTo.Tests
     public class LayoutCanvasTests
     {
         /// <summary>
-        /// The view models of the start with a project open whose layout has one tab holding a
-        /// label at (10, 20) and a text box at (30, 80); the tab is selected as the tab list does.
+        /// The view models of the start with a project selected whose layout has one tab holding a
+        /// label at (10, 20) and a text box at (30, 80); the tab is selected as the tab list does
+        /// (the strip's tab items hold a WPF picture and can't be made here).
         /// </summary>
         private static MainViewModels OpenLayout(out DCSUITab tab)
         {
+            string file;
+            return OpenLayout(out tab, out file);
+        }
+
+        private static MainViewModels OpenLayout(out DCSUITab tab, out string projectFile)
+        {
             string folder;
             MainViewModels start = Start.New(out folder);
-            DcsProject project = new DcsProject("Cell" + Guid.NewGuid().ToString("N"));
+            DcsProject project = new DcsProject("Cell");
+            projectFile = Path.Combine(folder, "Cell.xml");
+            start.ProjectPortal.SetSelectedProject(project);
             tab = new DCSUITab("Main");
             tab.Items.Add(new DCSUILabel { Text = "Title", OriginX = 10, OriginY = 20, TextColor = "#FFFF0000", FontSize = 18, Bold = true });
             tab.Items.Add(new DCSUIItemTextBox { Name = "Speed", DisplayName = "Speed", UIData = new DCSUIData { Name = "Speed", ItemValue = "5" }, ItemOriginX = 30, ItemOriginY = 80, TextColor = "#FF000000", FontSize = 14, TextDirection = Orientation.Horizontal });
             project.Layout.Tabs.Add(tab);
-            start.ProjectPortal.CurrentProject = project;
-            DCSUIManager.Instance.SetCurrentProject(project);
             start.AvailableTabs.PostMediatorMessage(301, tab);
             return start;
         }
@@ -84,10 +92,11 @@ namespace WelvaTo.Tests
         }
 
         [Fact]
-        public void DroppedTreeEntryBecomesAnElementOfTheTabAndAnElementMovesWhereItIsDropped()
+        public void DroppedTreeEntryBecomesAnElementOfTheTabAndTheProjectFileAndAnElementMovesWhereItIsDropped()
         {
             DCSUITab tab;
-            MainViewModels start = OpenLayout(out tab);
+            string file;
+            MainViewModels start = OpenLayout(out tab, out file);
             TreeViewItemViewModel entry = Entry(start, "CfgItems", c => c.CfgItems.Add(new AsCfgItem { Name = "Batch", ValueType = "STRING", DefaultValue = "B1", Editable = true }));
 
             start.Canvas.DropTo(entry, 50, 60);
@@ -95,6 +104,8 @@ namespace WelvaTo.Tests
             DCSUIItemTextBox model = Assert.IsType<DCSUIItemTextBox>(tab.Items[2]);
             Assert.Equal(new object[] { "Batch", UIDataType.ConfigurationItem, "B1", true, 50, 60 }, new object[] { model.UIData.Name, model.UIData.SourceType, model.UIData.ItemValue, model.IsEditable, model.ItemOriginX, model.ItemOriginY });
             Assert.IsType<CTextAndBoxViewModel>(start.Canvas.Items[2]);
+            DCSUIItem saved = DCSUIManager.Instance.ReadProjectFile(file).Layout.Tabs[0].Items[2];
+            Assert.Equal("Batch", Assert.IsType<DCSUIItemTextBox>(saved).UIData.Name);
 
             start.Canvas.DropTo(start.Canvas.Items[0], 70, 90);
             DCSUILabel label = (DCSUILabel)tab.Items[0];
@@ -110,6 +121,7 @@ namespace WelvaTo.Tests
         [InlineData("Events", "bool", false, typeof(CLedViewModel))]
         [InlineData("Events", "int", false, typeof(CTextAndBoxViewModel))]
         [InlineData("Events", null, false, typeof(CTextblockViewModel))]
+        [InlineData("Components", null, false, typeof(CConnectionViewModel))]
         public void DroppedEntryGivesTheElementOfItsKind(string category, string valueType, bool editable, Type expected)
         {
             DCSUITab tab;
@@ -121,6 +133,7 @@ namespace WelvaTo.Tests
                 c.CfgItems.Add(new AsCfgItem { Name = "Item", ValueType = valueType, DefaultValue = "true", Editable = editable });
                 c.PlcItems.Add(new AsPlcItem { Name = "Item", ValueType = valueType });
                 c.Events.Add(ev);
+                c.Components.Add("Robot1");
             });
             if (valueType != null && entry is EventViewModel)
             {
@@ -158,10 +171,11 @@ namespace WelvaTo.Tests
         }
 
         [Fact]
-        public void PropertyChangesReachTheElementAndItsModel()
+        public void PropertyChangesReachTheElementItsModelAndTheProjectFile()
         {
             DCSUITab tab;
-            MainViewModels start = OpenLayout(out tab);
+            string file;
+            MainViewModels start = OpenLayout(out tab, out file);
             CLabelViewModel label = (CLabelViewModel)start.Canvas.Items[0];
             DCSUILabel labelModel = (DCSUILabel)tab.Items[0];
             DCSUIItemTextBox textBoxModel = (DCSUIItemTextBox)tab.Items[1];
@@ -179,6 +193,8 @@ namespace WelvaTo.Tests
             start.Property.SelectedAlign = start.Property.AlignNamesList[2];
             start.Property.SelectedTextAndBox.Width = 150;
             Assert.Equal(new object[] { Orientation.None, 150 }, new object[] { textBoxModel.TextDirection, textBoxModel.Width });
+            DCSUITab saved = DCSUIManager.Instance.ReadProjectFile(file).Layout.Tabs[0];
+            Assert.Equal(new object[] { "#FF0000FF", "Line 1", 150 }, new object[] { ((DCSUILabel)saved.Items[0]).TextColor, ((DCSUILabel)saved.Items[0]).Text, ((DCSUIItemTextBox)saved.Items[1]).Width });
         }
 
         [Theory]
@@ -227,7 +243,8 @@ namespace WelvaTo.Tests
         public void OperationPanelDeletesAlignsAndRemovesTheBackground()
         {
             DCSUITab tab;
-            MainViewModels start = OpenLayout(out tab);
+            string file;
+            MainViewModels start = OpenLayout(out tab, out file);
             tab.BackgroundImage = "iVBORw0KGgo=";
             tab.Items.Add(new DCSUIImage { OriginX = 60, OriginY = 50, Width = 10, Height = 10 });
             start.Canvas.CurrentTab = tab;
@@ -249,6 +266,9 @@ namespace WelvaTo.Tests
             panel.RemoveBackgroundCommand.Execute(null);
             Assert.Null(tab.BackgroundImage);
             Assert.False(panel.HasBackgroundImage);
+            DCSUITab saved = DCSUIManager.Instance.ReadProjectFile(file).Layout.Tabs[0];
+            Assert.Null(saved.BackgroundImage);
+            Assert.Single(saved.Items);
         }
 
         [Fact]
