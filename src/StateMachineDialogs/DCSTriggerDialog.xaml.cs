@@ -10,8 +10,8 @@ namespace WelvaTo.StateMachineDialogs
     public partial class DCSTriggerDialog : AsWindow
     {
         /// <summary>
-        /// Only the result callback is wired here; the trigger controls are named in XAML and have
-        /// no view model bindings.
+        /// Only the result callback is wired here; the trigger controls bind the view model in
+        /// XAML.
         /// </summary>
         public DCSTriggerDialog()
         {
