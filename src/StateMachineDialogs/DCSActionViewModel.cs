@@ -63,7 +63,7 @@ namespace WelvaTo.StateMachineDialogs
         private bool _showTable;
         private static DCSActionViewModel _self;
         private ObservableCollection<EntryViewModel> _records = new ObservableCollection<EntryViewModel>();
-        private ObservableCollection<System.Windows.Controls.DataGridColumn> _columnCollection = new ObservableCollection<System.Windows.Controls.DataGridColumn>();
+        private ObservableCollection<System.Windows.Controls.DataGridColumn> _columnCollection;
         private NumericTextbox.MaskType _maskType;
         private bool _showEnums;
         private ObservableCollection<string> _enumsList = new ObservableCollection<string>();
@@ -925,7 +925,8 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<System.Windows.Controls.DataGridColumn> ColumnCollection
         {
-            get { return _columnCollection; }
+            // Made on first use, so that the view model is built without loading WPF types.
+            get { return _columnCollection ?? (_columnCollection = new ObservableCollection<System.Windows.Controls.DataGridColumn>()); }
             set { _columnCollection = value;
                 OnPropertyChanged("ColumnCollection");
             }
@@ -1437,6 +1438,10 @@ namespace WelvaTo.StateMachineDialogs
                     InitializeEventAction(action);
                     break;
             }
+            // Only the loaded type stays enabled now that IsCreate is false.
+            OnPropertyChanged("EnableActionPlc");
+            OnPropertyChanged("EnableActionCfg");
+            OnPropertyChanged("EnableActionEvent");
         }
 
         /// <summary>
@@ -2014,7 +2019,7 @@ namespace WelvaTo.StateMachineDialogs
                 IsNumeral = false;
                 MaskType = NumericTextbox.MaskType.Any;
             }
-            EnableSystemData = CurrentDataType == DCS_DataType.Structure && EnableSourceData;
+            EnableSystemData = CurrentDataType == DCS_DataType.String && EnableSourceData;
         }
 
         /// <summary>
@@ -2210,9 +2215,9 @@ namespace WelvaTo.StateMachineDialogs
             {
                 SetShowTextbox();
             }
-            // System data is offered only for Structure destinations and only when no enum list is
+            // System data is offered only for String destinations and only when no enum list is
             // shown. A System Data choice that is no longer allowed is turned off here.
-            EnableSystemData = CurrentDataType == DCS_DataType.Structure && EnableSourceData;
+            EnableSystemData = CurrentDataType == DCS_DataType.String && EnableSourceData;
             if (IsSystemData && !EnableSystemData)
             {
                 IsSystemData = false;
@@ -2294,18 +2299,17 @@ namespace WelvaTo.StateMachineDialogs
                 return;
 
             // Table fields keep their rows in DataList through the entry dialogs, so no single
-            // value is built for them here. CleanUp still runs in both cases.
-            if (field.CurrentField.FieldType.ToUpper() != "TABLE")
+            // value is built for them here; nor for an enum field with no value chosen, which
+            // keeps what it holds. CleanUp still runs in every case.
+            if (field.CurrentField.FieldType.ToUpper() != "TABLE" && !(field.CurrentField.FieldType == "enum" && SelectedEnum == -1))
             {
                 var dest = new AS_Data(field.FieldName, field.CurrentField.FieldType, DCS_DataObjectType.StaticText);
 
-                // SelectedEnum indexes Enums directly. If it is -1, for example after CleanUp or
-                // when a stored value is not found, the index is out of range and throws.
                 var src = field.CurrentField.FieldType == "enum"
                               ? new AS_Data(field.CurrentField.Enums[SelectedEnum])
                               : CreateSrcData();
 
-                var entryData = new AS_DynamicData(dest, src);
+                var entryData = new AS_DynamicData(dest, src, ActionAction);
                 // Each field appears at most once in DataList. An existing entry is replaced in
                 // place, so the order of the fields is kept.
                 var index = DataList.FindIndex(d => d.Name == field.FieldName);
@@ -2612,8 +2616,6 @@ namespace WelvaTo.StateMachineDialogs
             if(!IsCreate)
             {
 
-                CurrentAction.Comments = Comments;
-
                 bool canClose = false;
                 // if updating event field or event selection
                 if(SelectedItem is SmEventViewModel || SelectedItem is SmEventFieldViewModel)
@@ -2624,6 +2626,8 @@ namespace WelvaTo.StateMachineDialogs
                 {
                     canClose = UpdateAction();
                 }
+                // Set after the update, which may have replaced CurrentAction by a new object.
+                CurrentAction.Comments = Comments;
                 // The values 508 and 507 are the mediator message IDs posted for an updated and a
                 // created action respectively.
                 if(canClose)
@@ -2704,7 +2708,8 @@ namespace WelvaTo.StateMachineDialogs
                 var src = CreateSrcData();
                 var data = new AS_DynamicData(dest, src, ActionAction)
                                {
-                                   db_ID = id
+                                   db_ID = id,
+                                   IsDisabled = action.IsDisabled
                                };
                 CurrentAction = data;
                 vmAction.CurrentAction = CurrentAction;
@@ -2740,9 +2745,9 @@ namespace WelvaTo.StateMachineDialogs
                 }
                 return false;
             }
-            if (parent is TransitionViewModel)
+            if (parent is ActionsViewModel)
             {
-                var tm = parent as TransitionViewModel;
+                var tm = parent as ActionsViewModel;
                 var tr = tm.CurrentTransition;
                 if (tr != null)
                 {

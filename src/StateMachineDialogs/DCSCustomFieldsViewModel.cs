@@ -1169,7 +1169,7 @@ namespace WelvaTo.StateMachineDialogs
             if (field == null) return;
             var dest = new AS_Data(field.FieldName, field.FieldType, DCS_DataObjectType.StaticText);
             var src = CreateSrcData();
-            var data = new AS_DynamicData(dest, src);
+            var data = new AS_DynamicData(dest, src, DataAction);
             var index = DataList.FindIndex(d => d.Name == field.FieldName);
             if (index != -1)
             {

@@ -761,6 +761,7 @@ namespace WelvaTo.StateMachineDialogs
                 // only notifies and leaves IsEventDataTrigger unchanged.
                 IsEventDataTrigger = _parentTrigger != null;
                 OnPropertyChanged("ParentTrigger");
+                RaiseEnableTriggers();
             } 
         }
 
@@ -1065,11 +1066,11 @@ namespace WelvaTo.StateMachineDialogs
             // Set the comments
             Comments = CurrentTrigger.Comments;
 
-            // PLC and CFG triggers share the PLC type; InitializeDataTrigger tells them apart by
-            // the destination object type.
+            // PLC, CFG and event data triggers are data triggers; InitializeDataTrigger tells them
+            // apart by the parent trigger and the destination object type.
             switch (trigger.TriggerType)
             {
-                case DCS_TriggerType.PLC:
+                case DCS_TriggerType.DATA:
                     InitializeDataTrigger(trigger as AS_DataTrigger);
                     break;
                 case DCS_TriggerType.Event:
@@ -1081,6 +1082,7 @@ namespace WelvaTo.StateMachineDialogs
                     InitializeConnectionTrigger(trigger as AS_ConnectionTrigger);
                     break;
             }
+            RaiseEnableTriggers();
         }
         #endregion
 
@@ -1121,6 +1123,19 @@ namespace WelvaTo.StateMachineDialogs
             OnPropertyChanged("StringTitle");
             OnPropertyChanged("FormatTitle");
             OnPropertyChanged("CommentsTitle");
+        }
+
+        /// <summary>
+        /// The type radios are enabled by IsCreate, ParentTrigger and the loaded type, which the
+        /// caller sets after the view has bound them.
+        /// </summary>
+        private void RaiseEnableTriggers()
+        {
+            OnPropertyChanged("EnableTriggerPlc");
+            OnPropertyChanged("EnableTriggerCfg");
+            OnPropertyChanged("EnableTriggerEvent");
+            OnPropertyChanged("EnableTriggerEventData");
+            OnPropertyChanged("EnableTriggerConnection");
         }
 
         private bool EnableTypePlc()
@@ -1294,6 +1309,8 @@ namespace WelvaTo.StateMachineDialogs
                     SmEventViewModel evItem = EventSourceList.FirstOrDefault(item => item.Name == evData.Name);
                     if (evItem != null && dataList != null)
                     {
+                        // Expanding loads the fields, which the tree holds only from then on.
+                        evItem.IsExpanded = true;
                         foreach (var treeViewModelBase in evItem.Children)
                         {
                             SmEventFieldViewModel evFieldItem = treeViewModelBase as SmEventFieldViewModel;
@@ -1644,14 +1661,14 @@ namespace WelvaTo.StateMachineDialogs
                 return;
 
             // if the field is of type "TABLE" or belongs to a parent field, it's not required to set any trigger
-            // on this field
-            if(field.CurrentField.FieldType.ToUpper() == "TABLE" || field.ParentViewModel != null)
+            // on this field; nor on an enum field with no value chosen
+            if(field.CurrentField.FieldType.ToUpper() == "TABLE" || field.ParentViewModel != null ||
+               (field.CurrentField.FieldType == "enum" && SelectedEnum == -1))
                 return;
 
             
             AS_Data dataVm = CreateFieldData(field.CurrentField);
-            // Enum fields take the enum text at SelectedEnum; SelectedEnum is -1 after CleanUp, so
-            // reaching this line before an enum is chosen throws on the index.
+            // Enum fields take the enum text at SelectedEnum.
             AS_Data srcData = field.CurrentField.FieldType == "enum" ? new AS_Data(field.CurrentField.Enums[SelectedEnum]) : CreateSrcData();
 
             var dataTrigger = new AS_DataTrigger(dataVm, srcData, CurrentCondition);
@@ -2072,8 +2089,8 @@ namespace WelvaTo.StateMachineDialogs
                 }
                 else if (IsEventDataTrigger)
                 {
-                    // Event data entries are added straight to ParentTrigger.DataList, so 510 is
-                    // posted with a null trigger in this case.
+                    // Each event data entry goes to the canvas with its own 510, which adds it to
+                    // ParentTrigger.DataList; the closing 510 is posted with a null trigger.
                     CreateEventDataTrigger();
                     CurrentTrigger = null;
                 }
@@ -2088,6 +2105,10 @@ namespace WelvaTo.StateMachineDialogs
                 PostMediatorMessage(510, CurrentTrigger);
             }
             CleanUp();
+            // With "add another" the dialog stays open, so the collected field conditions are
+            // cleared for the next trigger.
+            if (AddAnother)
+                DataList.Clear();
             // When creating with AddAnother set the dialog stays open for the next trigger;
             // otherwise it closes.
             if ((IsCreate && !AddAnother) || !IsCreate)
@@ -2285,7 +2306,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 // The entries are appended, so entries already in the parent list for the same
                 // field are not replaced.
-                ParentTrigger.DataList.Add(dTrigger);
+                PostMediatorMessage(510, dTrigger);
             }
         }
 
