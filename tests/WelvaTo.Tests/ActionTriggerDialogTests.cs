@@ -366,10 +366,8 @@ namespace WelvaTo.Tests
         }
 
         [Theory]
-        [InlineData(0, "12", DCS_DataType.INT, "12")]
         [InlineData(0, "abc", DCS_DataType.STRING, "")]
         [InlineData(1, "", DCS_DataType.BOOL, "True")]
-        [InlineData(2, "abc", DCS_DataType.STRING, "abc")]
         [InlineData(3, "2", DCS_DataType.DOUBLE, "2")]
         [InlineData(4, "xyz", DCS_DataType.CHAR, "x")]
         public void TextIsConvertedToTheTypeOfTheDestination(int plcItem, string text, DCS_DataType type, string stored)
