@@ -254,12 +254,19 @@ namespace WelvaTo.StateMachine
             TriggersViewModel vmTriggers = new TriggersViewModel(vmTrans);
             vmTrans.Children.Add(vmTriggers);
 
-            // Only top-level triggers are built here; data conditions held inside event triggers
-            // do not get child nodes on load.
+            // The data conditions held inside an event trigger become its child nodes.
             foreach (AS_Trigger trigger in vmTrans.CurrentTransition.triggerList)
             {
                 TriggerViewModel vmTrigger = new TriggerViewModel(trigger, vmTriggers);
                 vmTriggers.Children.Add(vmTrigger);
+                AS_EventTrigger eventTrig = trigger as AS_EventTrigger;
+                if (eventTrig != null)
+                {
+                    foreach (AS_DataTrigger condition in eventTrig.DataList)
+                    {
+                        vmTrigger.Children.Add(new TriggerViewModel(condition, vmTrigger));
+                    }
+                }
             }
 
             ActionsViewModel vmActions = new ActionsViewModel(vmTrans);

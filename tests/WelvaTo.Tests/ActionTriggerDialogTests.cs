@@ -20,11 +20,14 @@ namespace WelvaTo.Tests
         private readonly MainViewModels start;
         private readonly StateMachineCanvasViewModel canvas;
         private readonly AS_State state;
-        private bool? closed;
+        // Static, so the dialog view models' static instance, which keeps the callback, does not
+        // keep this test's view models alive to hear the mediator in later tests.
+        private static bool? closed;
 
         public ActionTriggerDialogTests()
         {
             string folder;
+            closed = null;
             start = Start.New(out folder);
             canvas = start.StateMachineCanvas;
 

@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using WAIASDCSUIManager;
 using WelvaTo.Utilities;
+using Xunit;
+
+// The mediator, the UI manager's current project and the canvas are process-wide: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WelvaTo.Tests
 {
@@ -13,15 +17,23 @@ namespace WelvaTo.Tests
     {
         public static MainViewModels New(out string projectFolder)
         {
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            GC.Collect();
+            Collect();
             projectFolder = Path.Combine(Path.GetTempPath(), "WelvaTo.Tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(projectFolder);
             Utility.SetDefaultDcsFilesPath(projectFolder);
             Utility.SetLanguageCode("en");
             DCSUIManager.Instance.SetCurrentProject(null);
-            return new MainViewModels();
+            MainViewModels start = new MainViewModels();
+            // The single instances that the view models keep of themselves now point at the new ones.
+            Collect();
+            return start;
+        }
+
+        private static void Collect()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace WelvaTo.Tests
     {
         /// <summary>
         /// Idle: entry actions Count, Total; transitions to Run (triggers Speed=5, Speed=6; actions
-        /// A, B) and to Idle. Run: an event action Start, a transition to Idle. The project file
+        /// A, B) and to Idle (event trigger Stop with the condition Speed=1). Run: an event action Start, a transition to Idle. The project file
         /// holds the machine and one configuration item.
         /// </summary>
         private static DcsProject Project(string folder)
@@ -29,7 +29,8 @@ namespace WelvaTo.Tests
             ((AS_ActionStage)idle.StageList[0]).ActionList.AddRange(new[] { Action("Count"), Action("Total") });
             ((AS_TransitionStage)idle.StageList[2]).TransitionList.Add(new AS_Transition(run,
                 new List<AS_Trigger> { Trigger("5"), Trigger("6") }, new List<AS_Data> { Action("A"), Action("B") }));
-            ((AS_TransitionStage)idle.StageList[2]).TransitionList.Add(new AS_Transition(idle, new List<AS_Trigger>(), new List<AS_Data>()));
+            ((AS_TransitionStage)idle.StageList[2]).TransitionList.Add(new AS_Transition(idle,
+                new List<AS_Trigger> { new AS_EventTrigger("Stop", false, new List<AS_DataTrigger> { (AS_DataTrigger)Trigger("1") }) }, new List<AS_Data>()));
             ((AS_ActionStage)run.StageList[0]).ActionList.Add(new AS_Event("Start", false, new List<AS_Data> { Action("Id") }));
             ((AS_TransitionStage)run.StageList[2]).TransitionList.Add(new AS_Transition(idle, new List<AS_Trigger>(), new List<AS_Data>()));
             DCSUIManager.Instance.WriteProjectToFile(project, Path.Combine(folder, "Cell.xml"));
@@ -97,6 +98,7 @@ namespace WelvaTo.Tests
             Assert.Equal("Run", ((TransitionViewModel)Node(start, "Idle/2/0")).Name);
             Assert.Equal(2, Node(start, "Idle/2/0/0").Children.Count);
             Assert.Equal(2, Node(start, "Idle/2/0/1").Children.Count);
+            Assert.Equal("Speed", ((TriggerViewModel)Assert.Single(Node(start, "Idle/2/1/0/0").Children)).Name);
             Assert.Equal("Cell", start.StateMachineDesign.StateMachineName);
 
             DcsProject empty = new DcsProject("Empty");
