@@ -131,7 +131,23 @@ namespace DCSUIComponent
         public bool IsEditable { get; set; }
     }
 
-    public class DCSUIItemTextBox : DCSUIItem
+    /// <summary>
+    /// An element that shows text, in its colour and font.
+    /// </summary>
+    public class DCSUITextItem : DCSUIItem
+    {
+        public string TextColor { get; set; }
+
+        public int FontSize { get; set; }
+
+        public bool Bold { get; set; }
+
+        public bool Italic { get; set; }
+
+        public bool Underline { get; set; }
+    }
+
+    public class DCSUIItemTextBox : DCSUITextItem
     {
         public string DisplayName { get; set; }
 
@@ -157,55 +173,25 @@ namespace DCSUIComponent
 
         public int Height { get; set; }
 
-        public string TextColor { get; set; }
-
-        public int FontSize { get; set; }
-
-        public bool Bold { get; set; }
-
-        public bool Italic { get; set; }
-
-        public bool Underline { get; set; }
-
         public Orientation TextDirection { get; set; }
     }
 
-    public class DCSUIItemCheckbox : DCSUIItem
+    public class DCSUIItemCheckbox : DCSUITextItem
     {
         public string DisplayName { get; set; }
 
         public int ItemOriginX { get; set; }
 
         public int ItemOriginY { get; set; }
-
-        public string TextColor { get; set; }
-
-        public int FontSize { get; set; }
-
-        public bool Bold { get; set; }
-
-        public bool Italic { get; set; }
-
-        public bool Underline { get; set; }
     }
 
-    public class DCSUILabel : DCSUIItem
+    public class DCSUILabel : DCSUITextItem
     {
         public string Text { get; set; }
 
         public int OriginX { get; set; }
 
         public int OriginY { get; set; }
-
-        public string TextColor { get; set; }
-
-        public int FontSize { get; set; }
-
-        public bool Bold { get; set; }
-
-        public bool Italic { get; set; }
-
-        public bool Underline { get; set; }
     }
 
     public class DCSUIImage : DCSUIItem
@@ -227,7 +213,7 @@ namespace DCSUIComponent
     /// <summary>
     /// A connection mark: shows the state of a component's connection.
     /// </summary>
-    public class DCSUIConnection : DCSUIItem
+    public class DCSUIConnection : DCSUITextItem
     {
         public string ComponentName { get; set; }
 
@@ -236,16 +222,6 @@ namespace DCSUIComponent
         public int OriginX { get; set; }
 
         public int OriginY { get; set; }
-
-        public string TextColor { get; set; }
-
-        public int FontSize { get; set; }
-
-        public bool Bold { get; set; }
-
-        public bool Italic { get; set; }
-
-        public bool Underline { get; set; }
     }
 
     /// <summary>
@@ -267,7 +243,7 @@ namespace DCSUIComponent
     /// <summary>
     /// An LED: shows a yes/no value in its on or off colour, with its name as text.
     /// </summary>
-    public class DCSUILed : DCSUIItem
+    public class DCSUILed : DCSUITextItem
     {
         public string DisplayName { get; set; }
 
@@ -275,18 +251,8 @@ namespace DCSUIComponent
 
         public int OriginY { get; set; }
 
-        public string TextColor { get; set; }
-
         public string OnColor { get; set; }
 
         public string OffColor { get; set; }
-
-        public int FontSize { get; set; }
-
-        public bool Bold { get; set; }
-
-        public bool Italic { get; set; }
-
-        public bool Underline { get; set; }
     }
 }
