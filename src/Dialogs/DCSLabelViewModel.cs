@@ -170,8 +170,8 @@ namespace WelvaTo.Dialogs
 
         /// <summary>
         /// Colour names are localized, so SelectedColor holds a display string, not a fixed colour
-        /// key; TextColor converts it. The order is that of ColorNames. The list always has six entries, so index 0 is safe and
-        /// resets the choice to the first colour.
+        /// key; TextColor converts it. The order is that of ColorNames. The list always has six
+        /// entries, so index 0 is safe and resets the choice to the first colour.
         /// </summary>
         private void InitializeColorList()
         {
