@@ -29,6 +29,8 @@ namespace WelvaTo.ViewModels
         public AsSystemSnapshot SystemSnapshot { get; set; }
         public LayoutElementsViewModel() : base(DCSMediator.Instance)
         {
+            CurrentCulture = new CultureInfo(Utility.GetLanguageCode());
+            LoadStrings();
             // The tree is built once here with empty lists, so all five categories exist before
             // any project is opened.
             LoadCategories();

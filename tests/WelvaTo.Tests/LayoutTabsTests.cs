@@ -131,6 +131,7 @@ namespace WelvaTo.Tests
 
             start.ProjectPortal.SetSelectedProject(project);
 
+            Assert.Equal(WAIASDCSStringsLibrary.StringsHelper.LoadLocalizedString("DCS_LayoutElements", new System.Globalization.CultureInfo("en")), start.LayoutElements.LayoutElements);
             var tree = start.LayoutElements.Categories.ToDictionary(c => c.CategoryName, c => { c.IsExpanded = true; return c.Children; });
             EventViewModel shownEvent = Assert.IsType<EventViewModel>(Assert.Single(tree["Events"]));
             shownEvent.IsExpanded = true;
