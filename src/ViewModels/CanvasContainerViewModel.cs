@@ -199,7 +199,7 @@ namespace WelvaTo.ViewModels
                     // SelectedTabIndex from re-entering this handler.
                     if (tabItem != null && SelectedTab != tabItem)
                     {
-                        // The layout's own tab of that name: the list sends copies.
+                        // The layout's own tab with that key (Name): the list sends copies.
                         SelectedTab = _tabsList.FirstOrDefault(t => t.Name == tabItem.Name) ?? tabItem;
                         SelectedTabIndex = GetTabIndex(tabItem.Name);
                     }

@@ -266,7 +266,7 @@ namespace WelvaTo.ViewModels
             }
             if (Utility.StringToDcsDataType(valueType) != DCS_DataType.BOOL)
             {
-                return new DCSUIItemTextBox { Name = uiData.Name, DisplayName = uiData.Name, UIData = uiData, ItemValue = uiData.ItemValue, IsEditable = uiData.IsEditable, ItemOriginX = x, ItemOriginY = y, Width = 100, Height = 25, TextColor = "#FF000000", FontSize = 14, TextDirection = Orientation.Horizontal };
+                return new DCSUIItemTextBox { Name = uiData.Name, DisplayName = uiData.Name, UIData = uiData, ItemValue = uiData.ItemValue, IsEditable = uiData.IsEditable, ItemOriginX = x, ItemOriginY = y, Width = 100, Height = 25, TextColor = "#FF000000", FontSize = 14, TextDirection = (Orientation)ApplicationSettings.ApplicationSettings.TextboxAlignType };
             }
             if (uiData.IsEditable)
             {

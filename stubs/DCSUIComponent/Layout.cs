@@ -60,10 +60,14 @@ namespace DCSUIComponent
             Items = new List<DCSUIItem>();
         }
 
+        /// <summary>
+        /// A new tab shown under the name. Its key, Name, is its own Id, so it stays unique
+        /// whatever the tabs are renamed to.
+        /// </summary>
         public DCSUITab(string name)
             : this()
         {
-            Name = name;
+            Name = Id.ToString();
             DisplayName = name;
         }
 

@@ -98,11 +98,19 @@ namespace WelvaTo.Tests
             string file;
             MainViewModels start = OpenLayout(out tab, out file);
             TreeViewItemViewModel entry = Entry(start, "CfgItems", c => c.CfgItems.Add(new AsCfgItem { Name = "Batch", ValueType = "STRING", DefaultValue = "B1", Editable = true }));
-
-            start.Canvas.DropTo(entry, 50, 60);
+            // The text-box alignment chosen in the settings dialog, as its OK stores it.
+            WelvaTo.ApplicationSettings.ApplicationSettings.TextboxAlignType = (int)Orientation.None;
+            try
+            {
+                start.Canvas.DropTo(entry, 50, 60);
+            }
+            finally
+            {
+                WelvaTo.ApplicationSettings.ApplicationSettings.TextboxAlignType = 0;
+            }
 
             DCSUIItemTextBox model = Assert.IsType<DCSUIItemTextBox>(tab.Items[2]);
-            Assert.Equal(new object[] { "Batch", UIDataType.ConfigurationItem, "B1", true, 50, 60 }, new object[] { model.UIData.Name, model.UIData.SourceType, model.UIData.ItemValue, model.IsEditable, model.ItemOriginX, model.ItemOriginY });
+            Assert.Equal(new object[] { "Batch", UIDataType.ConfigurationItem, "B1", true, 50, 60, Orientation.None }, new object[] { model.UIData.Name, model.UIData.SourceType, model.UIData.ItemValue, model.IsEditable, model.ItemOriginX, model.ItemOriginY, model.TextDirection });
             Assert.IsType<CTextAndBoxViewModel>(start.Canvas.Items[2]);
             DCSUIItem saved = DCSUIManager.Instance.ReadProjectFile(file).Layout.Tabs[0].Items[2];
             Assert.Equal("Batch", Assert.IsType<DCSUIItemTextBox>(saved).UIData.Name);

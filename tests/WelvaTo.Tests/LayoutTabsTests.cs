@@ -25,11 +25,17 @@ namespace WelvaTo.Tests
             start.ProjectPortal.SetSelectedProject(project);
             foreach (string name in tabNames)
             {
-                DCSUITab tab = new DCSUITab(name);
-                project.Layout.Tabs.Add(tab);
-                start.CanvasContainer.PostMediatorMessage(401, tab);
+                AddTab(start, project, name);
             }
             return project;
+        }
+
+        private static DCSUITab AddTab(MainViewModels start, DcsProject project, string name)
+        {
+            DCSUITab tab = new DCSUITab(name);
+            project.Layout.Tabs.Add(tab);
+            start.CanvasContainer.PostMediatorMessage(401, tab);
+            return tab;
         }
 
         [Fact]
@@ -42,7 +48,7 @@ namespace WelvaTo.Tests
             DcsProject fresh = new DcsProject("Fresh");
             start.ProjectPortal.PostMediatorMessage((int)DCSMessageID.NewLayout, fresh.Layout);
 
-            Assert.Equal("Main", Assert.Single(previous.Layout.Tabs).Name);
+            Assert.Equal("Main", Assert.Single(previous.Layout.Tabs).DisplayName);
             Assert.Empty(fresh.Layout.Tabs);
             Assert.Empty(start.AvailableTabs.ViewModelList);
             Assert.Equal(-1, start.CanvasContainer.SelectedTabIndex);
@@ -67,7 +73,7 @@ namespace WelvaTo.Tests
         }
 
         [Fact]
-        public void RenamedTabReachesTheLayoutAndTheProjectFile()
+        public void RenamedTabReachesTheLayoutAndTheProjectFileAndANewTabUnderItsOldNameIsAnotherTab()
         {
             string folder;
             MainViewModels start = Start.New(out folder);
@@ -81,6 +87,12 @@ namespace WelvaTo.Tests
             Assert.Equal("Renamed", project.Layout.Tabs[0].DisplayName);
             DcsProject saved = DCSUIManager.Instance.ReadProjectFile(Path.Combine(folder, "Cell.xml"));
             Assert.Equal(new[] { "Renamed", "B" }, saved.Layout.Tabs.Select(t => t.DisplayName));
+
+            // A new tab under the old name is another tab: the list selects it for the strip and the canvas.
+            DCSUITab added = AddTab(start, project, "A");
+            start.AvailableTabs.Selected = start.AvailableTabs.ViewModelList[2];
+            Assert.Same(added, start.CanvasContainer.SelectedTab);
+            Assert.Same(added, CanvasViewModel.Instance().CurrentTab);
         }
 
         [Fact]
@@ -100,7 +112,7 @@ namespace WelvaTo.Tests
             // The strip holds none of these tabs here, so it moves nothing: no null item, no tab twice.
             Assert.Empty(start.CanvasContainer.TabCollection);
             DcsProject saved = DCSUIManager.Instance.ReadProjectFile(Path.Combine(folder, "Cell.xml"));
-            Assert.Equal(new[] { "A", "B", "C" }, saved.Layout.Tabs.Select(t => t.Name));
+            Assert.Equal(new[] { "A", "B", "C" }, saved.Layout.Tabs.Select(t => t.DisplayName));
         }
 
         [Fact]
