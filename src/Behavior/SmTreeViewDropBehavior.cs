@@ -60,12 +60,13 @@ namespace WelvaTo.Behavior
 
         private void AssociatedObject_DragOver(object sender, DragEventArgs e)
         {
-            // Hidden on every move and shown again only for an allowed target, so it vanishes over
-            // disallowed nodes.
+            // Hidden, and the drop refused, on every move; both are given back only for an allowed
+            // target, so the marker vanishes and the cursor shows no drop over disallowed nodes.
             if (_adorner != null)
             {
                 _adorner.Remove();
             }
+            e.Effects = DragDropEffects.None;
             if (_dataType != null && e.Data.GetDataPresent(_dataType))
             {
                 var source = e.Data.GetData(_dataType) as SmTreeViewModelBase;

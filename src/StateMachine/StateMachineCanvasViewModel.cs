@@ -511,7 +511,7 @@ namespace WelvaTo.StateMachine
                     vm.CurrentState.Comments = vm.Comments;
 
                     // Notify views of State Machine change
-                    if (oldName.ToUpper() != name.ToUpper())
+                    if (oldName != name)
                     {
                         // force the tree to update its view
                         int index = States.IndexOf(state);
@@ -588,7 +588,8 @@ namespace WelvaTo.StateMachine
 
         /// <summary>
         /// Walks every transition stage of every state and retargets transitions whose destination
-        /// name matches oldName case-insensitively to the renamed state.
+        /// name equals oldName to the renamed state; names that differ only in case are other
+        /// states.
         /// </summary>
         private void UpdateReferencedTransitions(AS_State state, string oldName)
         {
@@ -613,7 +614,7 @@ namespace WelvaTo.StateMachine
 
                             foreach (AS_Transition transition in transStage.TransitionList)
                             {
-                                if (transition.destinationName.ToUpper() == oldName.ToUpper())
+                                if (transition.destinationName == oldName)
                                 {
                                     transition.destinationState = state;
                                     transition.destinationName = state.Name;
@@ -772,8 +773,8 @@ namespace WelvaTo.StateMachine
                     vm.CurrentTransition.Comments = vm.Comments;
                     if (vm.CurrentTransition.destinationName != destName)
                     {
-                        // Name match here is exact, unlike the case-insensitive rename matching;
-                        // an unmatched name clears the destination.
+                        // Name match here is exact, as in the rename matching; an unmatched name
+                        // clears the destination.
                         StateViewModel vmState = States.FirstOrDefault(v => v.CurrentState.Name == destName);
                         if (vmState != null)
                         {

@@ -1465,9 +1465,9 @@ namespace WelvaTo.StateMachine
                     AS_Event evt = data as AS_Event;
                     // An event source keeps only its name and the name of its first data entry.
                     // Later entries are not copied.
-                    if (evt != null && evt.DataList != null && evt.DataList.Count > 0)
+                    if (evt != null && evt.EventDataList != null && evt.EventDataList.Count > 0)
                     {
-                        return new AS_Event(evt.Name, new AS_Data(evt.DataList[0].Name));
+                        return new AS_Event(evt.Name, new AS_Data(evt.EventDataList[0].Name));
                     }
                     break;
                 case DCS_DataObjectType.AUTOSTORE:

@@ -1361,11 +1361,12 @@ namespace WelvaTo.StateMachineDialogs
             if (ent == null)
                 return;
 
-            // The lists are replaced by the snapshot's lists rather than copied. The bound
-            // collections below are only added to, so calling this twice would list the items
-            // twice.
-            _allEvents.Clear();
-            _allPlcItems.Clear();
+            // The lists are replaced by the snapshot's lists rather than copied, and the bound
+            // collections below are refilled from them.
+            PlcItemsList.Clear();
+            PlcSourceList.Clear();
+            EventItemsList.Clear();
+            EventSourceList.Clear();
 
             _allEvents = ent.Events;
             _allPlcItems = ent.PlcItems;
@@ -2594,7 +2595,9 @@ namespace WelvaTo.StateMachineDialogs
             // rather than in the source radios.
             if (IsEvent && !IsCreate)
                 return true;
-            bool canOk = IsStaticText || IsCfgItem || IsPlcItem || IsEventData || IsSystemData;
+            // A cfg, PLC or event source needs its item, which the source is made of.
+            bool canOk = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
+                         (IsEventData && SelectedSource is SmEventFieldViewModel) || IsSystemData;
             return SelectedItem != null && canOk;
         }
 

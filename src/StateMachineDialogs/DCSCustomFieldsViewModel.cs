@@ -654,13 +654,14 @@ namespace WelvaTo.StateMachineDialogs
         }
 
         /// <summary>
-        /// The snapshot lists are kept by reference, and later filtering reads from them.
+        /// The snapshot lists are kept by reference, and later filtering reads from them; the
+        /// bound lists are refilled from them.
         /// </summary>
         private void LoadSystemSnapshot(AsSystemSnapshot ent)
         {
             if(ent == null) return;
-            _allEvents.Clear();
-            _allPlcItems.Clear();
+            PlcSourceList.Clear();
+            EventSourceList.Clear();
             _allEvents = ent.Events;
             _allPlcItems = ent.PlcItems;
 
@@ -694,12 +695,13 @@ namespace WelvaTo.StateMachineDialogs
         #region Command Methods
 
         /// <summary>
-        /// OK needs both a destination field and a chosen source type. A specific item is not
-        /// required, so an empty cfg, PLC or event choice still passes and produces a null source.
+        /// OK needs both a destination field and a chosen source type; a cfg, PLC or event choice
+        /// also needs its item, which the source is made of.
         /// </summary>
         private bool CanOk()
         {
-            var found = IsStaticText || IsCfgItem || IsPlcItem || IsEventData || IsSystemData;
+            var found = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
+                        (IsEventData && SelectedSource is SmEventFieldViewModel) || IsSystemData;
 
             return SelectedItem != null && found;
         }

@@ -1004,18 +1004,18 @@ namespace WelvaTo.StateMachineDialogs
             if (ent == null)
                 return;
 
-            _allEvents.Clear();
-            _allPlcItems.Clear();
-            _activeComponents.Clear();
+            PlcItemsList.Clear();
+            PlcSourceList.Clear();
+            EventsList.Clear();
+            EventSourceList.Clear();
+            ComponentsList.Clear();
 
-            // The lists from the snapshot are used directly, not copied, so the Clear calls above
-            // act on the old lists only.
+            // The lists from the snapshot are used directly, not copied, and the display lists
+            // are refilled from them.
             _allEvents = ent.Events;
             _allPlcItems = ent.PlcItems;
             _activeComponents = ent.Components;
 
-            // The display lists are not cleared first, so calling this again duplicates their
-            // entries.
             foreach (AsPlcItem item in _allPlcItems)
             {
                 PlcItemsList.Add(item);
@@ -1525,9 +1525,9 @@ namespace WelvaTo.StateMachineDialogs
             {
                 if (data.DestData.Name == item.FieldName && data.SrcData != null)
                 {
-                    // Only CurrentCondition is set here, not the IsEQ-style flags, so the
-                    // condition radio buttons may not show the stored condition.
-                    CurrentCondition = data.Condition;
+                    // Set through the IsEQ-style flags, so the condition radio buttons show the
+                    // stored condition.
+                    SetCondition(data.Condition);
                     if (item.CurrentField.FieldType == "enum")
                     {
                         var idx = item.CurrentField.Enums.FindIndex(e => e == data.SrcData.StrData);
@@ -2005,8 +2005,10 @@ namespace WelvaTo.StateMachineDialogs
             if (IsConnectionTrigger && SelectedItem != null)
                     return true;
 
-            // The other kinds need both a destination and one of the source kinds chosen.
-            bool sourceOk = IsStaticText || IsCfgItem || IsPlcItem || IsEventData || IsSystemData;
+            // The other kinds need both a destination and one of the source kinds chosen; a cfg,
+            // PLC or event source also needs its item.
+            bool sourceOk = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
+                            (IsEventData && SelectedSource is SmEventFieldViewModel) || IsSystemData;
             if (SelectedItem != null)
                     return sourceOk;
 

@@ -125,6 +125,9 @@ namespace WelvaTo.Tests
         {
             Node(0).IsSelected = true;
             var vm = ActionDialog();
+            vm.IsCfgItem = true;
+            Assert.False(vm.OkCommand.CanExecute(null));
+            vm.IsStaticText = true;
             vm.SourceValue = "5";
             vm.IsActionPlusEq = true;
             vm.Comments = "note";
@@ -463,6 +466,25 @@ namespace WelvaTo.Tests
 
             Assert.Equal(9L, condition.SrcData.IntData);
             Assert.Same(condition, start.StateOperationPanel.SelectedTrigger.CurrentTrigger);
+        }
+
+        [Fact]
+        public void AddAnotherEventDataConditionOnAnEnumFieldLeftWithoutAValueAddsNothing()
+        {
+            var eventTrigger = new AS_EventTrigger("PartArrived", true, new List<AS_DataTrigger>());
+            Transition.triggerList.Add(eventTrigger);
+            Reload();
+            Node(2, 0, 0, 0).IsSelected = true;
+            var vm = TriggerDialog(null, eventTrigger);
+            vm.AddAnother = true;
+            Field(vm.EventDataItemsList, "Result").IsSelected = true;
+            vm.OkCommand.Execute(null);
+            Assert.Equal("OK", Assert.Single(eventTrigger.DataList).SrcData.StrData);
+
+            vm.OkCommand.Execute(null);
+
+            Assert.Single(eventTrigger.DataList);
+            Assert.Null(closed);
         }
 
         [Fact]
