@@ -82,10 +82,12 @@ namespace WelvaTo.Behavior
                 if (target != null)
                     _dataType = target.DataType;
             }
-            // One adorner per behavior, created on the first DragEnter and reused afterwards.
+            // One adorner per behavior, created on the first DragEnter and reused afterwards. It
+            // starts hidden; DragOver shows it only for data of the accepted type.
             if (_adorner == null)
             {
                 _adorner = new TreeViewAdorner(sender as UIElement);
+                _adorner.Remove();
             }
             e.Handled = true;
         }

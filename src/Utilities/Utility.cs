@@ -194,6 +194,9 @@ namespace WelvaTo.Utilities
                 using (var ms = new MemoryStream(imageBytes))
                 {
                     ms.Write(imageBytes, 0, imageBytes.Length);
+                    // Rewinds the stream so BitmapImage reads from the start of the data just
+                    // written.
+                    ms.Seek(0, SeekOrigin.Begin);
                     var image = new BitmapImage();
                     image.BeginInit();
                     image.StreamSource = ms;

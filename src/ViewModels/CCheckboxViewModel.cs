@@ -89,9 +89,9 @@ namespace WelvaTo.ViewModels
                 // The value inside UIData takes precedence when UIData exists. Otherwise the
                 // item's own ItemValue is used.
                 string dataVal = item.UIData == null ? item.ItemValue : item.UIData.ItemValue;
-                // Case-insensitive: "true", "True" and "TRUE" all give checked, and any other text
-                // gives unchecked.
-                this.Status = dataVal.ToUpper() == "TRUE";
+                // Case-insensitive: "true", "True" and "TRUE" all give checked, and any other text,
+                // or none, gives unchecked.
+                this.Status = dataVal?.ToUpper() == "TRUE";
                 this.OriginX = item.ItemOriginX;
                 this.OriginY = item.ItemOriginY;
                 this.ColorCode = item.TextColor;

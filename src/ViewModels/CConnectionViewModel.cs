@@ -299,10 +299,10 @@ namespace WelvaTo.ViewModels
         /// </param>
         private void SetStatus(string state)
         {
-            // Case-insensitive match. Any text other than connected, initialized or error,
-            // including an empty string, counts as disconnected. After every call exactly one of
-            // the four flags is true.
-            switch (state.ToUpper())
+            // Case-insensitive match, whatever the culture. Any text other than connected,
+            // initialized or error, including an empty string or none, counts as disconnected.
+            // After every call exactly one of the four flags is true.
+            switch (state?.ToUpperInvariant())
             {
                 case "CONNECTED":
                     {

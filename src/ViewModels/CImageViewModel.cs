@@ -53,8 +53,8 @@ namespace WelvaTo.ViewModels
                 this.OriginY = item.OriginY;
                 this.Width = item.Width;
                 this.Height = item.Height;
-                // Holds base64 image data, which ConvertStringToImage decodes. The setter does not
-                // write it into the model.
+                // Holds base64 image data, which ConvertStringToImage decodes. The model is not
+                // attached yet, so the setter does not write it back.
                 this.ImageString = item.ImageSource;
                 this.CurrentImage = item;
             }
@@ -115,6 +115,8 @@ namespace WelvaTo.ViewModels
             {
                 _imageString = value;
                 OnPropertyChanged("ImageString");
+                OnPropertyChanged("ImageControl");
+                UpdateImage(_imageString);
             }
         }
 
@@ -151,8 +153,8 @@ namespace WelvaTo.ViewModels
         #endregion Public Properties
         #region
         /// <summary>
-        /// Origin, width and height are written to the model and post 207 only when the value
-        /// actually changes.
+        /// Origin, width, height and image are written to the model and post 207 only when the
+        /// value actually changes.
         /// </summary>
         protected override void UpdateOriginX(int x)
         {
@@ -192,9 +194,10 @@ namespace WelvaTo.ViewModels
 
         private void UpdateImage(string data)
         {
-            if (this.CurrentImage != null)
+            if (this.CurrentImage != null && this.CurrentImage.ImageSource != data)
             {
                 this.CurrentImage.ImageSource = data;
+                PostMediatorMessage(207, null);
             }
         }
 

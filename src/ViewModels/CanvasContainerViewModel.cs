@@ -298,8 +298,7 @@ namespace WelvaTo.ViewModels
 
         void UpdateTab(DCSUITab item)
         {
-            // Nothing is renamed while only one tab exists.
-            if (item == null || TabCollection.Count == 1)
+            if (item == null)
                 return;
             //Update Tab Name
             int tabIndex = -1;

@@ -24,11 +24,9 @@ namespace WelvaTo.ViewModels
         /// Parent view of the control.
         /// </param>
         public CfgItemViewModel(AsCfgItem item, CategoryViewModel parent)
-            : base(parent, true)
+            : base(parent, false)
         {
-            // base(parent, true) starts the node with the placeholder child so it shows as
-            // expandable. LoadChildren is not overridden here, so the first expand leaves it with
-            // no children.
+            // A leaf: it has no children to load, so it starts without the placeholder child.
             this.CurrentCfgItem = item;
         }
 

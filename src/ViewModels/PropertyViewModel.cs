@@ -24,6 +24,7 @@ namespace WelvaTo.ViewModels
         private string _selectedAlign = "Vertical";
 
         private CItemViewModel _selectedItem;
+        private bool _showingSelection;
 
         #endregion
 
@@ -86,10 +87,8 @@ namespace WelvaTo.ViewModels
             {
                 _selectedColorName = value;
                 OnPropertyChanged("SelectedColorName");
-                // Setting this property always writes through to the selected element. When the
-                // value comes from InitializeProperties it equals the element's own colour, so the
-                // inequality checks in UpdateColor keep it from posting a spurious
-                // CHANGES_OCCURRED.
+                // Setting this property writes through to the selected element, except while
+                // InitializeProperties shows the element's own colour, which the list may lack.
                 UpdateColor();
             }
         }
@@ -743,8 +742,10 @@ namespace WelvaTo.ViewModels
 
             // This must run after the Selected* typed references are set, because
             // InitializeProperties and the Update* methods dispatch on those references rather
-            // than on SelectedItem.
+            // than on SelectedItem. The colours it shows are not written back.
+            _showingSelection = true;
             InitializeProperties();
+            _showingSelection = false;
 
         }
 
@@ -758,8 +759,7 @@ namespace WelvaTo.ViewModels
             if (SelectedFrame != null)
             {
                 // An unknown ColorCode falls back to the first entry of ColorsList (Black), so the
-                // combo box shows Black. The element is not rewritten, because UpdateColor runs
-                // while this is being assigned and then finds a different code.
+                // combo box shows Black. The element keeps its own colour.
                 SelectedColorName = GetColorByColorCode(SelectedFrame.ColorCode).ColorDisplayName;
             }
             else if (SelectedLabel != null)
@@ -779,7 +779,7 @@ namespace WelvaTo.ViewModels
                 SelectedUnderline = SelectedLed.IsUnderline ? "True" : "False";
 
                 // An OnColorCode that is not in LedColorsList displays as Gray, the first LED
-                // entry. The same holds for OffColorCode below.
+                // entry, and stays in the LED. The same holds for OffColorCode below.
                 OnColorName = GetLedColorByColorCode(SelectedLed.OnColorCode).ColorDisplayName;
                 OffColorName = GetLedColorByColorCode(SelectedLed.OffColorCode).ColorDisplayName;
             }
@@ -941,7 +941,7 @@ namespace WelvaTo.ViewModels
             // The branches are mutually exclusive because SetSelectedItem leaves only one typed
             // reference set. Each branch also requires the element's current object to be non-null
             // and writes only when the code really differs.
-            if (SelectedItem != null)
+            if (SelectedItem != null && !_showingSelection)
             {
                 string colorCode = GetColorByDisplayName(this.SelectedColorName).ColorCode;
                 // Frames get a colour only. The Bold, Italic and Underline updates have no frame
@@ -1120,7 +1120,7 @@ namespace WelvaTo.ViewModels
         {
             // Only LEDs have on and off colours. For any other selection the combo box value
             // changes but nothing is written.
-            if (SelectedLed == null)
+            if (SelectedLed == null || _showingSelection)
             {
                 return;
             }
@@ -1138,7 +1138,7 @@ namespace WelvaTo.ViewModels
         /// </summary>
         private void UpdateOffColor()
         {
-            if (SelectedLed == null)
+            if (SelectedLed == null || _showingSelection)
             {
                 return;
             }

@@ -92,6 +92,35 @@ namespace WelvaTo.Tests
         }
 
         [Fact]
+        public void CheckboxWithoutValueAndConnectionWithoutStateLoadUncheckedAndDisconnected()
+        {
+            DCSUITab tab;
+            MainViewModels start = OpenLayout(out tab);
+            tab.Items.Add(new DCSUIItemCheckbox());
+            tab.Items.Add(new DCSUIConnection { ComponentName = "Robot1" });
+
+            start.Canvas.CurrentTab = tab;
+
+            Assert.False(Assert.IsType<CCheckboxViewModel>(start.Canvas.Items[2]).Status);
+            Assert.True(Assert.IsType<CConnectionViewModel>(start.Canvas.Items[3]).IsDisconnected);
+        }
+
+        [Fact]
+        public void NewImageOfAnImageElementReachesItsModelAndTheProjectFile()
+        {
+            DCSUITab tab;
+            string file;
+            MainViewModels start = OpenLayout(out tab, out file);
+            tab.Items.Add(new DCSUIImage { ImageSource = "iVBORw0KGgo=" });
+            start.Canvas.CurrentTab = tab;
+
+            ((CImageViewModel)start.Canvas.Items[2]).ImageString = "R0lGODlh";
+
+            Assert.Equal("R0lGODlh", ((DCSUIImage)tab.Items[2]).ImageSource);
+            Assert.Equal("R0lGODlh", ((DCSUIImage)DCSUIManager.Instance.ReadProjectFile(file).Layout.Tabs[0].Items[2]).ImageSource);
+        }
+
+        [Fact]
         public void DroppedTreeEntryBecomesAnElementOfTheTabAndTheProjectFileAndAnElementMovesWhereItIsDropped()
         {
             DCSUITab tab;
@@ -245,6 +274,23 @@ namespace WelvaTo.Tests
             }
 
             Assert.Equal(code, led.TextColor);
+        }
+
+        [Fact]
+        public void SelectingElementsKeepsColoursThatTheListsLack()
+        {
+            DCSUITab tab;
+            MainViewModels start = OpenLayout(out tab);
+            DCSUILabel label = (DCSUILabel)tab.Items[0];
+            label.TextColor = "#FF123456";
+            DCSUILed led = new DCSUILed { TextColor = "#FF000000", OnColor = "#FF0000FF", OffColor = "#FF654321" };
+            tab.Items.Add(led);
+            start.Canvas.CurrentTab = tab;
+
+            start.Canvas.Select(start.Canvas.Items[0], false);
+            start.Canvas.Select(start.Canvas.Items[2], false);
+
+            Assert.Equal(new[] { "#FF123456", "#FF0000FF", "#FF654321" }, new[] { label.TextColor, led.OnColor, led.OffColor });
         }
 
         [Fact]
