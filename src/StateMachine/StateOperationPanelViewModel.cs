@@ -177,11 +177,11 @@ namespace WelvaTo.StateMachine
 
             // These are the message IDs handled in OnMediatorMessageReceived, where each one is
             // routed to its handler.
-            MediatorRegister(516);
+            MediatorRegister(DCSMediatorMessageDefs.STTM_SELCHANGED);
             MediatorRegister(508);
             MediatorRegister(511);
-            MediatorRegister(600);
-            MediatorRegister(103);
+            MediatorRegister(DCSMediatorMessageDefs.PROJECT_SELECTED);
+            MediatorRegister(DCSMediatorMessageDefs.LANGUAGE_CHANGING_RESPONSE);
         }
         #endregion
 
@@ -250,7 +250,7 @@ namespace WelvaTo.StateMachine
         #region IMediator
         protected override void OnMediatorMessageReceived(MediatorMessage message)
         {
-            if (message.MessageID == 516)
+            if (message.MessageID == DCSMediatorMessageDefs.STTM_SELCHANGED)
             {
                 SmTreeViewModelBase newItem = message.MessageContents as SmTreeViewModelBase;
                 SelectedItem = newItem;
@@ -261,7 +261,7 @@ namespace WelvaTo.StateMachine
                 if (updateItem != null)
                 {
                     OnPropertyChanged("SelectedAction");
-                    PostMediatorMessage(517, null);
+                    PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                 }
             }
             else if (message.MessageID == 511)
@@ -273,14 +273,14 @@ namespace WelvaTo.StateMachine
                     // checked for null.
                     SelectedTrigger.CurrentTrigger = updateItem;
                     OnPropertyChanged("SelectedTrigger");
-                    PostMediatorMessage(517, null);
+                    PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                 }
             }
-            else if (message.MessageID == 600)
+            else if (message.MessageID == DCSMediatorMessageDefs.PROJECT_SELECTED)
             {
                 SelectedItem = null;
             }
-            else if (message.MessageID == 103)
+            else if (message.MessageID == DCSMediatorMessageDefs.LANGUAGE_CHANGING_RESPONSE)
             {
                 CultureInfo newCulture = message.MessageContents as CultureInfo;
                 if (newCulture != null)
@@ -499,7 +499,7 @@ namespace WelvaTo.StateMachine
 
         private void OnDelete()
         {
-            PostMediatorMessage(513, null);
+            PostMediatorMessage(DCSMediatorMessageDefs.DELETE_REQ, null);
         }
         #endregion
 
@@ -527,7 +527,7 @@ namespace WelvaTo.StateMachine
 
         private void OnEdit()
         {
-            PostMediatorMessage(514, null);
+            PostMediatorMessage(DCSMediatorMessageDefs.EDIT_STTM_REQ, null);
         }
         #endregion
 
@@ -559,7 +559,7 @@ namespace WelvaTo.StateMachine
             DisableSelectedItem();
             DisableTitle = (IsDisabled) ? StringsHelper.LoadLocalizedString("DCS_Enable", CurrentCulture) : StringsHelper.LoadLocalizedString("DCS_Disable", CurrentCulture);
             OnPropertyChanged("DisableTitle");
-            PostMediatorMessage(519, null);
+            PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
         }
 
         private void DisableSelectedItem()
@@ -955,7 +955,7 @@ namespace WelvaTo.StateMachine
 
                 // The new state is not added to the tree here. It goes out through the mediator so
                 // that the canvas can place it.
-                PostMediatorMessage(518, state);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STATE_RESPONSE, state);
             }
             else if (DcsSmClipboard.SourceItem is ActionViewModel)
             {
@@ -973,7 +973,7 @@ namespace WelvaTo.StateMachine
                         ActionViewModel newAction = new ActionViewModel(newData, vmStage);
                         vmStage.Children.Add(newAction);
                         SelectedItem.IsExpanded = true;
-                        PostMediatorMessage(517, null);
+                        PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                     }
                 }
                 else if (SelectedItem is ActionsViewModel)
@@ -986,7 +986,7 @@ namespace WelvaTo.StateMachine
                         ActionViewModel vmAction = new ActionViewModel(newData, vmActions);
                         vmActions.Children.Add(vmAction);
                         SelectedItem.IsExpanded = true;
-                        PostMediatorMessage(517, null);
+                        PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                     }
                 }
             }
@@ -1004,7 +1004,7 @@ namespace WelvaTo.StateMachine
                         TriggerViewModel newTrigger = new TriggerViewModel(newData, vmTriggers);
                         vmTriggers.Children.Add(newTrigger);
                         SelectedItem.IsExpanded = true;
-                        PostMediatorMessage(517, null);
+                        PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                     }
                 }
             }
@@ -1023,7 +1023,7 @@ namespace WelvaTo.StateMachine
                             ts.TransitionList.Add(newData);
                             CreateTransitionAndChildrensViewModel(newData, vmStage);
                             SelectedItem.IsExpanded = true;
-                            PostMediatorMessage(517, null);
+                            PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                         }
                     }
                 }
@@ -1062,7 +1062,7 @@ namespace WelvaTo.StateMachine
                         vmActions.Children.Add(vmAction);
                     }
                     SelectedItem.IsExpanded = true;
-                    PostMediatorMessage(517, null);
+                    PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                 }
                 else if (SelectedItem is StageViewModel)
                 {
@@ -1081,7 +1081,7 @@ namespace WelvaTo.StateMachine
                                 vmStage.Children.Add(vmAction);
                             }
                             SelectedItem.IsExpanded = true;
-                            PostMediatorMessage(517, null);
+                            PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                         }
                     }
                 }
@@ -1113,7 +1113,7 @@ namespace WelvaTo.StateMachine
                                 CreateTransitionAndChildrensViewModel(transition, vmStage);
                             }
                             SelectedItem.IsExpanded = true;
-                            PostMediatorMessage(517, null);
+                            PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                         }
                     }
                 }
@@ -1157,7 +1157,7 @@ namespace WelvaTo.StateMachine
                         vmActions.Children.Add(vmAction);
                     }
                     SelectedItem.IsExpanded = true;
-                    PostMediatorMessage(517, null);
+                    PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                 }
                 else if (SelectedItem is StageViewModel)
                 {
@@ -1177,7 +1177,7 @@ namespace WelvaTo.StateMachine
                             vmStage.Children.Add(vmAction);
                         }
                         SelectedItem.IsExpanded = true;
-                        PostMediatorMessage(517, null);
+                        PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                     }
                 }
             }
@@ -1219,7 +1219,7 @@ namespace WelvaTo.StateMachine
                     }
 
                     SelectedItem.IsExpanded = true;
-                    PostMediatorMessage(517, null);
+                    PostMediatorMessage(DCSMediatorMessageDefs.STTM_CHANGED, null);
                 }
             }
         }
