@@ -619,24 +619,24 @@ namespace WelvaTo.StateMachine
                                     transition.destinationState = state;
                                     transition.destinationName = state.Name;
 
-                                    TransitionViewModel item1 = null;
-                                    // If no node matches, item1 ends as the last transition node
+                                    TransitionViewModel transVM = null;
+                                    // If no node matches, transVM ends as the last transition node
                                     // seen (or null), so that node is the one re-inserted.
-                                    foreach (SmTreeViewModelBase item1VM in stageVM.Children)
+                                    foreach (SmTreeViewModelBase childVM in stageVM.Children)
                                     {
-                                        item1 = item1VM as TransitionViewModel;
-                                        if (item1 != null && item1.CurrentTransition == transition)
+                                        transVM = childVM as TransitionViewModel;
+                                        if (transVM != null && transVM.CurrentTransition == transition)
                                             break;
                                     }
 
-                                    if (item1 != null)
+                                    if (transVM != null)
                                     {
-                                        int index = stageVM.Children.IndexOf(item1);
+                                        int index = stageVM.Children.IndexOf(transVM);
                                         if (index != -1)
                                         {
                                             // force the tree to update its view
                                             stageVM.Children.RemoveAt(index);
-                                            stageVM.Children.Insert(index, item1);
+                                            stageVM.Children.Insert(index, transVM);
                                         }
                                     }
                                 }
@@ -1112,8 +1112,8 @@ namespace WelvaTo.StateMachine
                         eventTrig.DataList.Add(dataTrig);
 
                     // add to model tree
-                    TriggerViewModel vmTrigger1 = new TriggerViewModel(trigger, vmTrigger);
-                    vmTrigger.Children.Add(vmTrigger1);
+                    TriggerViewModel vmCondition = new TriggerViewModel(trigger, vmTrigger);
+                    vmTrigger.Children.Add(vmCondition);
 
                     SelectedItem.IsExpanded = true;
                     PostMediatorMessage(DCSMediatorMessageDefs.UPDATE_VIEW, null);
@@ -1455,17 +1455,17 @@ namespace WelvaTo.StateMachine
             // remove from event trigger's child OR-Trigger list
             if (item.Parent is TriggerViewModel)
             {
-                TriggerViewModel vmParent1 = item.Parent as TriggerViewModel;
-                if (vmParent1.CurrentTrigger != null)
+                TriggerViewModel vmParentTrigger = item.Parent as TriggerViewModel;
+                if (vmParentTrigger.CurrentTrigger != null)
                 {
-                    AS_EventTrigger eventTrig = vmParent1.CurrentTrigger as AS_EventTrigger;
+                    AS_EventTrigger eventTrig = vmParentTrigger.CurrentTrigger as AS_EventTrigger;
                     if (eventTrig != null)
                     {
                         int index = eventTrig.DataList.FindIndex(a => a.db_ID == item.CurrentTrigger.db_ID);
                         if (index != -1)
                         {
                             eventTrig.DataList.RemoveAt(index);
-                            vmParent1.Children.Remove(item);
+                            vmParentTrigger.Children.Remove(item);
                             return true;
                         }
                     }
