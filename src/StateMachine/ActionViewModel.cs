@@ -157,9 +157,7 @@ namespace WelvaTo.StateMachine
                 return string.Empty;
             }
 
-            string iconType = @"/Resources/IconAction.png";
-
-            return iconType;
+            return @"/Resources/IconAction.png";
         }
 
         private string GetImageTypeString()
@@ -211,8 +209,7 @@ namespace WelvaTo.StateMachine
                         AS_Event asEvent = sourceData as AS_Event;
                         if (asEvent != null && asEvent.EventDataList.Count > 0)
                         {
-                            string displayString = (sourceData.Name + "." + asEvent.EventDataList[0].Name);
-                            return displayString;
+                            return sourceData.Name + "." + asEvent.EventDataList[0].Name;
                         }
                     }
 

@@ -34,8 +34,7 @@ namespace WelvaTo.StateMachine
         {
             get
             {
-                string iconType = @"/Resources/IconStage.png";
-                return iconType;
+                return @"/Resources/IconStage.png";
             }
         }
 
@@ -45,27 +44,26 @@ namespace WelvaTo.StateMachine
         /// </summary>
         private string GetDisplayName()
         {
-            string stateType = "UNKNOWN";
+            string displayName = "UNKNOWN";
             if (CurrentStage == null)
             {
-                return stateType;
+                return displayName;
             }
 
-            DCS_StageType backend_stageType = CurrentStage.Type;
-            switch (backend_stageType)
+            switch (CurrentStage.Type)
             {
                 case DCS_StageType.DcsEntryStage:
-                    stateType = "Entry Actions";
+                    displayName = "Entry Actions";
                     break;
                 case DCS_StageType.DcsExitStage:
-                    stateType = "Exit Actions";
+                    displayName = "Exit Actions";
                     break;
                 case DCS_StageType.DcsTransitionStage:
-                    stateType = "Transitions";
+                    displayName = "Transitions";
                     break;
             }
 
-            return stateType;
+            return displayName;
         }
 
         
