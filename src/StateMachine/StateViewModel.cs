@@ -7,10 +7,10 @@ namespace WelvaTo.StateMachine
         /// <summary>
         /// Always passes a null parent to the base, so a state is built as a root of the tree.
         /// </summary>
-        public StateViewModel(AS_DynamicCellSUpervisorData.AS_State sm)
+        public StateViewModel(AS_DynamicCellSUpervisorData.AS_State state)
             :base(null)
         {
-            CurrentState = sm;
+            CurrentState = state;
         }
 
         public AS_DynamicCellSUpervisorData.AS_State CurrentState { get; private set; }

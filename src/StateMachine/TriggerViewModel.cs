@@ -55,7 +55,7 @@ namespace WelvaTo.StateMachine
         {
             if (CurrentTrigger == null) return String.Empty;
 
-            string temp;
+            string displayName;
             switch (CurrentTrigger.TriggerType)
             {
                 case AS_DynamicCellSUpervisorData.DCS_TriggerType.DATA:
@@ -63,24 +63,24 @@ namespace WelvaTo.StateMachine
 
                     // The cast is checked but DestData, Event and the connection name are not, so
                     // a matching trigger must carry them.
-                    temp = dataTrigger == null ? String.Empty : dataTrigger.DestData.Name;
+                    displayName = dataTrigger == null ? String.Empty : dataTrigger.DestData.Name;
                     break;
                 case AS_DynamicCellSUpervisorData.DCS_TriggerType.EVENT:
                     AS_DynamicCellSUpervisorData.AS_EventTrigger evtTrigger = CurrentTrigger as AS_DynamicCellSUpervisorData.AS_EventTrigger;
 
-                    temp = evtTrigger == null ? String.Empty : evtTrigger.Event.Name;
+                    displayName = evtTrigger == null ? String.Empty : evtTrigger.Event.Name;
                     break;
                 case AS_DynamicCellSUpervisorData.DCS_TriggerType.CONNECTION:
                     AS_DynamicCellSUpervisorData.AS_ConnectionTrigger conTrigger = CurrentTrigger as AS_DynamicCellSUpervisorData.AS_ConnectionTrigger;
 
-                    temp = conTrigger == null ? String.Empty : conTrigger.ConnectionName;
+                    displayName = conTrigger == null ? String.Empty : conTrigger.ConnectionName;
                     break;
                 default:
-                    temp = String.Empty;
+                    displayName = String.Empty;
                     break;
             }//end of switch
 
-            return temp;
+            return displayName;
         }
 
         private String GetImageString()
@@ -274,13 +274,13 @@ namespace WelvaTo.StateMachine
             {
                 TriggersViewModel triggers = this.Parent as TriggersViewModel;
 
-                AS_DynamicCellSUpervisorData.AS_Transition nextTransition = triggers.CurrentTransition;
-                if (nextTransition != null)
+                AS_DynamicCellSUpervisorData.AS_Transition transition = triggers.CurrentTransition;
+                if (transition != null)
                 {
                     // Remove comes before Insert, and destIndex is taken before the removal.
                     // Moving from 1 to 3 leaves the item at 3, after the one that was there.
-                    nextTransition.triggerList.RemoveAt(srcIndex);
-                    nextTransition.triggerList.Insert(destIndex, srcTrig.CurrentTrigger);
+                    transition.triggerList.RemoveAt(srcIndex);
+                    transition.triggerList.Insert(destIndex, srcTrig.CurrentTrigger);
 
                     this.Parent.Children.RemoveAt(srcIndex);
                     this.Parent.Children.Insert(destIndex, srcTrig);
