@@ -115,8 +115,8 @@ namespace WelvaTo.StateMachine
 
             // The culture must be set before LoadStrings, which does nothing while CurrentCulture
             // is null.
-            string cultureInfo = Utility.GetLanguageCode();
-            this.CurrentCulture = new CultureInfo(cultureInfo);
+            string languageCode = Utility.GetLanguageCode();
+            this.CurrentCulture = new CultureInfo(languageCode);
             LoadStrings();
 
             // Registration must happen in the constructor, or the first project selection posted
@@ -276,18 +276,18 @@ namespace WelvaTo.StateMachine
             // CurrentStateMachine is expected to be set here.
             string text = String.Format(StringsHelper.LoadLocalizedString("DCS_UnsavedChanges", CurrentCulture), CurrentStateMachine.Name);
 
-            DCSYesNoCancelDialog DialogResult = new DCSYesNoCancelDialog();
-            DCSYesNoCancelViewModel DialogResultViewModel = (DCSYesNoCancelViewModel)DialogResult.DataContext;
+            DCSYesNoCancelDialog dialog = new DCSYesNoCancelDialog();
+            DCSYesNoCancelViewModel dialogViewModel = (DCSYesNoCancelViewModel)dialog.DataContext;
 
-            if (DialogResultViewModel != null)
+            if (dialogViewModel != null)
             {
-                DialogResultViewModel.Caption = caption;
-                DialogResultViewModel.Text = text;
+                dialogViewModel.Caption = caption;
+                dialogViewModel.Text = text;
             }
 
-            DialogResult.Closed += new EventHandler(UnsavedChangesDialog_Closed);
+            dialog.Closed += new EventHandler(UnsavedChangesDialog_Closed);
 
-            DialogResult.ShowDialog();
+            dialog.ShowDialog();
         }
 
         private void UnsavedChangesDialog_Closed(object sender, EventArgs e)
