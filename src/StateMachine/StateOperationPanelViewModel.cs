@@ -1123,13 +1123,13 @@ namespace WelvaTo.StateMachine
                 List<AS_Data> actions = new List<AS_Data>();
                 // The source is the copied actions node. Its transition is read at paste time, so
                 // any edits made after copying are included.
-                ActionsViewModel oldStage = DcsSmClipboard.SourceItem as ActionsViewModel;
-                if (oldStage.CurrentTransition == null)
+                ActionsViewModel oldActions = DcsSmClipboard.SourceItem as ActionsViewModel;
+                if (oldActions.CurrentTransition == null)
                 {
                     return;
                 }
 
-                foreach (AS_Data data in oldStage.CurrentTransition.actionList)
+                foreach (AS_Data data in oldActions.CurrentTransition.actionList)
                 {
                     AS_Data newData = CopyAction(data);
                     if (newData != null)
@@ -1184,13 +1184,13 @@ namespace WelvaTo.StateMachine
             else if (DcsSmClipboard.SourceItem is TriggersViewModel)
             {
                 List<AS_Trigger> triggers = new List<AS_Trigger>();
-                TriggersViewModel oldStage = DcsSmClipboard.SourceItem as TriggersViewModel;
-                if (oldStage.CurrentTransition == null)
+                TriggersViewModel oldTriggers = DcsSmClipboard.SourceItem as TriggersViewModel;
+                if (oldTriggers.CurrentTransition == null)
                 {
                     return;
                 }
 
-                foreach (AS_Trigger data in oldStage.CurrentTransition.triggerList)
+                foreach (AS_Trigger data in oldTriggers.CurrentTransition.triggerList)
                 {
                     AS_Trigger newData = CopyTrigger(data);
                     if (newData != null)
@@ -1382,8 +1382,7 @@ namespace WelvaTo.StateMachine
 
             // The destination state object is shared with the source transition, not copied, so
             // the pasted transition points at the same target state as the original.
-            AS_State newState = data.destinationState;        
-            return new AS_Transition(newState, triggers, actions);           
+            return new AS_Transition(data.destinationState, triggers, actions);           
         }
 
         private AS_Data CopyAction(AS_Data data)
