@@ -2653,7 +2653,7 @@ namespace WelvaTo.StateMachineDialogs
                 }
 
                 CurrentAction.Comments = Comments;
-                PostMediatorMessage(507, CurrentAction);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_ACTION_REQ, CurrentAction);
             }
             CleanUp();
 

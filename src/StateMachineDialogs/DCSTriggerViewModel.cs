@@ -2104,7 +2104,7 @@ namespace WelvaTo.StateMachineDialogs
                 if (CurrentTrigger != null)
                     CurrentTrigger.Comments = Comments;
 
-                PostMediatorMessage(510, CurrentTrigger);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_TRIGGER_REQ, CurrentTrigger);
             }
             CleanUp();
             // With "add another" the dialog stays open, so the collected field conditions are
@@ -2308,7 +2308,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 // The entries are appended, so entries already in the parent list for the same
                 // field are not replaced.
-                PostMediatorMessage(510, dTrigger);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_TRIGGER_REQ, dTrigger);
             }
         }
 
