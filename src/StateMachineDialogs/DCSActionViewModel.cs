@@ -23,10 +23,10 @@ namespace WelvaTo.StateMachineDialogs
         private List<AsEvent> _allEvents = new List<AsEvent>();
         private List<AsPlcItem> _allPlcItems = new List<AsPlcItem>();
         private readonly List<AsCfgItem> _allCfgItems = new List<AsCfgItem>();
-        private ObservableCollection<AsPlcItem> _itemslist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _itemslist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<AsEvent> _itemslist2 = new ObservableCollection<AsEvent>();
-        private ObservableCollection<SmEventViewModel> _itemlist3 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcItemsList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgItemsList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsEvent> _eventsList = new ObservableCollection<AsEvent>();
+        private ObservableCollection<SmEventViewModel> _eventItemsList = new ObservableCollection<SmEventViewModel>();
         private bool _isPlc;
         private bool _isCfg;
         private bool _isEvent;
@@ -45,9 +45,9 @@ namespace WelvaTo.StateMachineDialogs
 
         private int _selectedItemIndex = -1;
         private int _selectedSourceIndex = -1;
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
         private bool _isActionEq;
         private bool _isActionPlusEq;
         private bool _isActionMinusEq;
@@ -384,8 +384,8 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsPlcItem> PlcItemsList
         {
-            get { return _itemslist; }
-            set { _itemslist = value;
+            get { return _plcItemsList; }
+            set { _plcItemsList = value;
                 OnPropertyChanged("PlcItemsList");
             }
         }
@@ -398,8 +398,8 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsCfgItem> CfgItemsList
         {
-            get { return _itemslist1; }
-            set { _itemslist1 = value;
+            get { return _cfgItemsList; }
+            set { _cfgItemsList = value;
                 OnPropertyChanged("CfgItemsList");
             }
         }
@@ -412,16 +412,16 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsEvent> EventsList
         {
-            get { return _itemslist2; }
-            set { _itemslist2 = value;
+            get { return _eventsList; }
+            set { _eventsList = value;
                 OnPropertyChanged("EventsList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventItemsList
         {
-            get { return _itemlist3; }
-            set { _itemlist3 = value;
+            get { return _eventItemsList; }
+            set { _eventItemsList = value;
                 OnPropertyChanged("EventItemsList");
             }
         }
@@ -457,10 +457,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
@@ -473,10 +473,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
@@ -488,10 +488,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }

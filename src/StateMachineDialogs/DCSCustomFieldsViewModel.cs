@@ -21,14 +21,14 @@ namespace WelvaTo.StateMachineDialogs
         private List<AsPlcItem> _allPlcItems = new List<AsPlcItem>();
         private readonly List<AsCfgItem> _allCfgItems = new List<AsCfgItem>();
 
-        private ObservableCollection<AsEventField> _itemlist3 = new ObservableCollection<AsEventField>();
+        private ObservableCollection<AsEventField> _fieldsList = new ObservableCollection<AsEventField>();
 
         public ObservableCollection<AsEventField> FieldsList
         {
-            get { return _itemlist3; }
+            get { return _fieldsList; }
             set
             {
-                _itemlist3 = value;
+                _fieldsList = value;
                 OnPropertyChanged("FieldsList");
             }
         }
@@ -59,38 +59,38 @@ namespace WelvaTo.StateMachineDialogs
             }
         }
 
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
 
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
 
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
 
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
 
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
 
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }

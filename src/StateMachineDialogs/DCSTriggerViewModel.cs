@@ -60,17 +60,17 @@ namespace WelvaTo.StateMachineDialogs
         private bool _showRadioButton;
         private bool _addAnother;
 
-        private ObservableCollection<AsPlcItem> _itemslist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _itemslist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<AsEvent> _itemslist2 = new ObservableCollection<AsEvent>();
-        private ObservableCollection<SmEventViewModel> _itemlist3 = new ObservableCollection<SmEventViewModel>();
-        private ObservableCollection<string> _itemslist3 = new ObservableCollection<string>(); // Connection Components
+        private ObservableCollection<AsPlcItem> _plcItemsList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgItemsList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsEvent> _eventsList = new ObservableCollection<AsEvent>();
+        private ObservableCollection<SmEventViewModel> _eventDataItemsList = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<string> _componentsList = new ObservableCollection<string>(); // Connection Components
         private int _selectedItemIndex = -1;
         private int _selectedSourceIndex = -1;
 
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
 
         private bool _showSource;
         private bool _showCondition;
@@ -510,50 +510,50 @@ namespace WelvaTo.StateMachineDialogs
 
         public ObservableCollection<AsPlcItem> PlcItemsList
         {
-            get { return _itemslist; }
+            get { return _plcItemsList; }
             set
             {
-                _itemslist = value;
+                _plcItemsList = value;
                 OnPropertyChanged("PlcItemsList");
             }
         }
 
         public ObservableCollection<AsCfgItem> CfgItemsList
         {
-            get { return _itemslist1; }
+            get { return _cfgItemsList; }
             set
             {
-                _itemslist1 = value;
+                _cfgItemsList = value;
                 OnPropertyChanged("CfgItemsList");
             }
         }
 
         public ObservableCollection<AsEvent> EventsList
         {
-            get { return _itemslist2; }
+            get { return _eventsList; }
             set
             {
-                _itemslist2 = value;
+                _eventsList = value;
                 OnPropertyChanged("EventsList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventDataItemsList
         {
-            get { return _itemlist3; }
+            get { return _eventDataItemsList; }
             set
             {
-                _itemlist3 = value;
+                _eventDataItemsList = value;
                 OnPropertyChanged("EventDataItemsList");
             }
         }
 
         public ObservableCollection<string> ComponentsList
         {
-            get { return _itemslist3; }
+            get { return _componentsList; }
             set
             {
-                _itemslist3 = value;
+                _componentsList = value;
                 OnPropertyChanged("ComponentsList");
             }
         }
@@ -582,30 +582,30 @@ namespace WelvaTo.StateMachineDialogs
 
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
 
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }
