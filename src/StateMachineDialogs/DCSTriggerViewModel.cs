@@ -1554,24 +1554,24 @@ namespace WelvaTo.StateMachineDialogs
 
             if (item is SmEventFieldViewModel)
             {
-                var temp = item as SmEventFieldViewModel;
+                var field = item as SmEventFieldViewModel;
                 
                 // Only leaf fields with no child fields can be a destination; event nodes and
                 // fields that have children clear the selection and hide the condition and source
                 // panels.
-                if (temp!= null && temp.CurrentField != null && temp.CurrentField.Fields.Count == 0)
+                if (field!= null && field.CurrentField != null && field.CurrentField.Fields.Count == 0)
                 {
                     // A field that has a ParentObject is nested and is handled like a non-leaf.
-                    if (temp.CurrentField.ParentObject == null)
+                    if (field.CurrentField.ParentObject == null)
                     {
                         SelectedItem = item;
-                        CurrentDataType = Utilities.Utility.StringToDcsDataType(temp.CurrentField.FieldType);
-                        if (temp.CurrentField.FieldType == "enum")
+                        CurrentDataType = Utilities.Utility.StringToDcsDataType(field.CurrentField.FieldType);
+                        if (field.CurrentField.FieldType == "enum")
                         {
                             IsStaticText = true;
                             ShowEnums = true;
                             EnumsList.Clear();
-                            foreach (string s in temp.CurrentField.Enums)
+                            foreach (string s in field.CurrentField.Enums)
                             {
                                 EnumsList.Add(s);
                             }
@@ -1590,7 +1590,7 @@ namespace WelvaTo.StateMachineDialogs
                         UpdateSourceList();
                         // This must run after UpdateSourceList so that a source already saved for
                         // this field in DataList replaces the defaults.
-                        PopulateFieldSource(temp);
+                        PopulateFieldSource(field);
                     }
                     else
                     {
@@ -1618,11 +1618,11 @@ namespace WelvaTo.StateMachineDialogs
         {
             if (current == null || previous == null)
                 return;
-            string currentStateMachine = string.Empty;
+            string currentEvent = string.Empty;
             if (current is SmEventViewModel)
             {
                 var smTree = current as SmEventViewModel;
-                currentStateMachine = smTree.CurrentEvent.EventName;
+                currentEvent = smTree.CurrentEvent.EventName;
             }
             else if (current is SmEventFieldViewModel)
             {
@@ -1630,20 +1630,20 @@ namespace WelvaTo.StateMachineDialogs
                 var eventTree = fieldTree.Parent as SmEventViewModel;
                 if(eventTree != null && eventTree.CurrentEvent != null)
                 {
-                    currentStateMachine = eventTree.CurrentEvent.EventName;
+                    currentEvent = eventTree.CurrentEvent.EventName;
                 }
             }
 
-            string previousStateMachine = string.Empty;
+            string previousEvent = string.Empty;
             var previousEventTree = previous.Parent as SmEventViewModel;
             if (previousEventTree != null && previousEventTree.CurrentEvent != null)
             {
-                previousStateMachine = previousEventTree.CurrentEvent.EventName;
+                previousEvent = previousEventTree.CurrentEvent.EventName;
             }
 
             // Moving to a field of a different event drops every pending field trigger, so
             // DataList only ever holds fields of one event.
-            if (currentStateMachine != previousStateMachine)
+            if (currentEvent != previousEvent)
             {
                 DataList.Clear();
             }
@@ -1667,11 +1667,11 @@ namespace WelvaTo.StateMachineDialogs
                 return;
 
             
-            AS_Data dataVm = CreateFieldData(field.CurrentField);
+            AS_Data destData = CreateFieldData(field.CurrentField);
             // Enum fields take the enum text at SelectedEnum.
             AS_Data srcData = field.CurrentField.FieldType == "enum" ? new AS_Data(field.CurrentField.Enums[SelectedEnum]) : CreateSrcData();
 
-            var dataTrigger = new AS_DataTrigger(dataVm, srcData, CurrentCondition);
+            var dataTrigger = new AS_DataTrigger(destData, srcData, CurrentCondition);
 
 
             // An existing entry for the same field is replaced in place, so a field appears in
@@ -1749,12 +1749,12 @@ namespace WelvaTo.StateMachineDialogs
             if (SelectedItem == null) return;
             if (SelectedItem is SmEventFieldViewModel)
             {
-                var val = SelectedItem as SmEventFieldViewModel;
-                if (val.CurrentField.FieldType == "enum")
+                var field = SelectedItem as SmEventFieldViewModel;
+                if (field.CurrentField.FieldType == "enum")
                 {
                     ShowEnums = true;
                     EnumsList.Clear();
-                    foreach (string s in val.CurrentField.Enums)
+                    foreach (string s in field.CurrentField.Enums)
                     {
                         EnumsList.Add(s);
                     }
@@ -2148,10 +2148,10 @@ namespace WelvaTo.StateMachineDialogs
                     var itemEvent = SelectedSource as SmEventFieldViewModel;
                     if (itemEvent != null)
                     {
-                        var stateMachine = itemEvent.Parent as SmEventViewModel;
-                        if (stateMachine != null && stateMachine.CurrentEvent != null)
+                        var parentEvent = itemEvent.Parent as SmEventViewModel;
+                        if (parentEvent != null && parentEvent.CurrentEvent != null)
                         {
-                            var data1 = new AS_Data
+                            var fieldData = new AS_Data
                                             {
                                                 Name =
                                                     itemEvent.
@@ -2159,7 +2159,7 @@ namespace WelvaTo.StateMachineDialogs
                                             };
                             // The event source refers to the chosen field by name only; its parent
                             // event gives the event name.
-                            data = new AS_Event(stateMachine.CurrentEvent.EventName, RemoveFromQueueSrc, data1);
+                            data = new AS_Event(parentEvent.CurrentEvent.EventName, RemoveFromQueueSrc, fieldData);
                         }
                     }
                     break;
