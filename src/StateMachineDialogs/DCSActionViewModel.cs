@@ -1770,12 +1770,12 @@ namespace WelvaTo.StateMachineDialogs
             if(item is SmEventViewModel)
             {
                 SelectedItem = item;
-                var puItem = item as SmEventViewModel;
-                if (puItem.CurrentEvent == null)
+                var eventItem = item as SmEventViewModel;
+                if (eventItem.CurrentEvent == null)
                     return;
 
                 // IF EVENT HAS NO FIELDS, then action and source list needs to be hidden
-                if (puItem.CurrentEvent.FieldsList.Count == 0)
+                if (eventItem.CurrentEvent.FieldsList.Count == 0)
                 {
                     ShowActionAction = false;
                     ShowSource = false;
@@ -1947,8 +1947,8 @@ namespace WelvaTo.StateMachineDialogs
             }
             else if(current is SmEventFieldViewModel)
             {
-                var @event = current as SmEventFieldViewModel;
-                var parentEvent = @event.Parent as SmEventViewModel;
+                var field = current as SmEventFieldViewModel;
+                var parentEvent = field.Parent as SmEventViewModel;
                 if (parentEvent != null && parentEvent.CurrentEvent != null)
                     currentEvent = parentEvent.CurrentEvent.EventName;
             }
@@ -2851,9 +2851,9 @@ namespace WelvaTo.StateMachineDialogs
                             {
                                 if (parent.CurrentEvent != null)
                                 {
-                                    var data1 = new AS_Data(eventData.FieldName, Utility.StringToDcsDataType(eventData.CurrentField.FieldType),
+                                    var fieldData = new AS_Data(eventData.FieldName, Utility.StringToDcsDataType(eventData.CurrentField.FieldType),
                                         DCS_DataObjectType.Event);
-                                    data = new AS_Event(parent.CurrentEvent.EventName, data1);
+                                    data = new AS_Event(parent.CurrentEvent.EventName, fieldData);
                                 }
                             }
                         }

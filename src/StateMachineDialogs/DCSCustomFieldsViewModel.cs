@@ -700,10 +700,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </summary>
         private bool CanOk()
         {
-            var found = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
+            var sourceOk = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
                         (IsEventData && SelectedSource is SmEventFieldViewModel) || IsSystemData;
 
-            return SelectedItem != null && found;
+            return SelectedItem != null && sourceOk;
         }
 
         /// <summary>
