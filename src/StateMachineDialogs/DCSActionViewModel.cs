@@ -2997,10 +2997,8 @@ namespace WelvaTo.StateMachineDialogs
 
             AS_Data dest = CreateCfgData(item);
             AS_Data src = CreateSrcData();
-            AS_Data data = new AS_DynamicData(dest, src, ActionAction)
+            return new AS_DynamicData(dest, src, ActionAction)
                 {IsEditable = item.Editable};
-
-            return data;
         }
 
         /// <summary>
@@ -3023,9 +3021,8 @@ namespace WelvaTo.StateMachineDialogs
                         srcList.Add(ed);
                     }
 
-                    var data = new AS_Event(item.CurrentEvent.EventName, srcList)
+                    return new AS_Event(item.CurrentEvent.EventName, srcList)
                         {ObjectType = DCS_DataObjectType.Event};
-                    return data;
                 }
             }
             else if (SelectedItem is SmEventFieldViewModel)
@@ -3042,9 +3039,8 @@ namespace WelvaTo.StateMachineDialogs
                         {
                             srcList.Add(ed);
                         }
-                        var data = new AS_Event(parent.CurrentEvent.EventName, srcList)
+                        return new AS_Event(parent.CurrentEvent.EventName, srcList)
                             {ObjectType = DCS_DataObjectType.Event};
-                        return data;
                     }
                 }
             }
@@ -3094,11 +3090,9 @@ namespace WelvaTo.StateMachineDialogs
                 switch (SystemDataType)
                 {
                     case AS_SystemDataType.Date:
-                        DateTime d = DateTime.Today;
-                        return d.ToString(Format);
+                        return DateTime.Today.ToString(Format);
                     case AS_SystemDataType.DateTime:
-                        DateTime dt = DateTime.Now;
-                        return dt.ToString(Format);
+                        return DateTime.Now.ToString(Format);
                     case AS_SystemDataType.Guid:
                         // Guid.ToString accepts only N, D, B, P or X. Any other format throws and
                         // falls back to the raw text.

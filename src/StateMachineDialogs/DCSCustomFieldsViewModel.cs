@@ -1113,8 +1113,7 @@ namespace WelvaTo.StateMachineDialogs
             foreach (var item in _allEvents)
             {
                 if (item == null || item.FieldsList == null || item.FieldsList.Count <= 0) continue;
-                var vm = new SmEventViewModel(item, "Entry", false);
-                EventSourceList.Add(vm);
+                EventSourceList.Add(new SmEventViewModel(item, "Entry", false));
             }
         }
 
@@ -1131,20 +1130,16 @@ namespace WelvaTo.StateMachineDialogs
                 switch (SystemDataType)
                 {
                     case AS_SystemDataType.Date:
-                        var date = DateTime.Today;
-                        val = date.ToString(Format);
+                        val = DateTime.Today.ToString(Format);
                         break;
                     case AS_SystemDataType.DateTime:
-                        var dateTime = DateTime.Now;
-                        val = dateTime.ToString(Format);
+                        val = DateTime.Now.ToString(Format);
                         break;
                     case AS_SystemDataType.Guid:
-                        var guid = Guid.NewGuid();
-                        val = guid.ToString(Format);
+                        val = Guid.NewGuid().ToString(Format);
                         break;
                     case AS_SystemDataType.Time:
-                        var time = DateTime.Now.ToString(Format);
-                        val = time;
+                        val = DateTime.Now.ToString(Format);
                         break;
                     default:
                         return Format;

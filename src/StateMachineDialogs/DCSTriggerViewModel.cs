@@ -1450,8 +1450,7 @@ namespace WelvaTo.StateMachineDialogs
                             dataSourceIsEnum = true;
                             // FindIndex returns -1 when the stored text is not among the enum
                             // values, which leaves no enum selected instead of throwing.
-                            var idx = ef.Enums.FindIndex(e => e == trigger.SrcData.StrData);
-                            SelectedEnum = idx;
+                            SelectedEnum = ef.Enums.FindIndex(e => e == trigger.SrcData.StrData);
                         }
                     }
 
@@ -1530,8 +1529,7 @@ namespace WelvaTo.StateMachineDialogs
                     SetCondition(data.Condition);
                     if (item.CurrentField.FieldType == "enum")
                     {
-                        var idx = item.CurrentField.Enums.FindIndex(e => e == data.SrcData.StrData);
-                        SelectedEnum = idx;
+                        SelectedEnum = item.CurrentField.Enums.FindIndex(e => e == data.SrcData.StrData);
                     }
                     else
                     {
@@ -2266,8 +2264,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 AS_Data data = CreatePlcData(item);
                 AS_Data srcData = CreateSrcData();
-                var trigger = new AS_DataTrigger(data, srcData, CurrentCondition);
-                return trigger;
+                return new AS_DataTrigger(data, srcData, CurrentCondition);
             }
 
             return null;
@@ -2280,8 +2277,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 AS_Data data = CreateCfgData(item);
                 AS_Data srcData = CreateSrcData();
-                var trigger = new AS_DataTrigger(data, srcData, CurrentCondition);
-                return trigger;
+                return new AS_DataTrigger(data, srcData, CurrentCondition);
             }
 
             return null;
@@ -2292,8 +2288,7 @@ namespace WelvaTo.StateMachineDialogs
             var item = SelectedItem as AsEvent;
             if (item != null)
             {
-                var evTrigger = new AS_EventTrigger(item.EventName, RemoveFromQueue, new List<AS_DataTrigger>());
-                return evTrigger;
+                return new AS_EventTrigger(item.EventName, RemoveFromQueue, new List<AS_DataTrigger>());
             }
 
             return null;
@@ -2318,12 +2313,10 @@ namespace WelvaTo.StateMachineDialogs
             // A null or empty component name creates no trigger.
             if (!String.IsNullOrEmpty(item))
             {
-                var trigger = new AS_ConnectionTrigger(item, ConnectionState)
+                return new AS_ConnectionTrigger(item, ConnectionState)
                                   {
                                       Condition = CurrentCondition
                                   };
-
-                return trigger;
             }
 
             return null;
