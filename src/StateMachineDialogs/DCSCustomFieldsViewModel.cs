@@ -868,7 +868,7 @@ namespace WelvaTo.StateMachineDialogs
         }
 
         /// <summary>
-        /// Order matters here. At line 803 SelectedItem still points to the field being left, so
+        /// Order matters here. Before the loop SelectedItem still points to the field being left, so
         /// its source is saved into DataList before SelectedItem moves to the new index. Only after
         /// that are the data type, the source lists and the stored source of the new field loaded.
         /// Moving the save after the loop would store the old field's inputs under the new field's
