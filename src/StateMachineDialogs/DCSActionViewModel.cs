@@ -23,10 +23,10 @@ namespace WelvaTo.StateMachineDialogs
         private List<AsEvent> _allEvents = new List<AsEvent>();
         private List<AsPlcItem> _allPlcItems = new List<AsPlcItem>();
         private readonly List<AsCfgItem> _allCfgItems = new List<AsCfgItem>();
-        private ObservableCollection<AsPlcItem> _itemslist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _itemslist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<AsEvent> _itemslist2 = new ObservableCollection<AsEvent>();
-        private ObservableCollection<SmEventViewModel> _itemlist3 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcItemsList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgItemsList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsEvent> _eventsList = new ObservableCollection<AsEvent>();
+        private ObservableCollection<SmEventViewModel> _eventItemsList = new ObservableCollection<SmEventViewModel>();
         private bool _isPlc;
         private bool _isCfg;
         private bool _isEvent;
@@ -45,9 +45,9 @@ namespace WelvaTo.StateMachineDialogs
 
         private int _selectedItemIndex = -1;
         private int _selectedSourceIndex = -1;
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
         private bool _isActionEq;
         private bool _isActionPlusEq;
         private bool _isActionMinusEq;
@@ -384,8 +384,8 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsPlcItem> PlcItemsList
         {
-            get { return _itemslist; }
-            set { _itemslist = value;
+            get { return _plcItemsList; }
+            set { _plcItemsList = value;
                 OnPropertyChanged("PlcItemsList");
             }
         }
@@ -398,8 +398,8 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsCfgItem> CfgItemsList
         {
-            get { return _itemslist1; }
-            set { _itemslist1 = value;
+            get { return _cfgItemsList; }
+            set { _cfgItemsList = value;
                 OnPropertyChanged("CfgItemsList");
             }
         }
@@ -412,16 +412,16 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsEvent> EventsList
         {
-            get { return _itemslist2; }
-            set { _itemslist2 = value;
+            get { return _eventsList; }
+            set { _eventsList = value;
                 OnPropertyChanged("EventsList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventItemsList
         {
-            get { return _itemlist3; }
-            set { _itemlist3 = value;
+            get { return _eventItemsList; }
+            set { _eventItemsList = value;
                 OnPropertyChanged("EventItemsList");
             }
         }
@@ -457,10 +457,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
@@ -473,10 +473,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
@@ -488,10 +488,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </value>
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }
@@ -1770,12 +1770,12 @@ namespace WelvaTo.StateMachineDialogs
             if(item is SmEventViewModel)
             {
                 SelectedItem = item;
-                var puItem = item as SmEventViewModel;
-                if (puItem.CurrentEvent == null)
+                var eventItem = item as SmEventViewModel;
+                if (eventItem.CurrentEvent == null)
                     return;
 
                 // IF EVENT HAS NO FIELDS, then action and source list needs to be hidden
-                if (puItem.CurrentEvent.FieldsList.Count == 0)
+                if (eventItem.CurrentEvent.FieldsList.Count == 0)
                 {
                     ShowActionAction = false;
                     ShowSource = false;
@@ -1947,8 +1947,8 @@ namespace WelvaTo.StateMachineDialogs
             }
             else if(current is SmEventFieldViewModel)
             {
-                var @event = current as SmEventFieldViewModel;
-                var parentEvent = @event.Parent as SmEventViewModel;
+                var field = current as SmEventFieldViewModel;
+                var parentEvent = field.Parent as SmEventViewModel;
                 if (parentEvent != null && parentEvent.CurrentEvent != null)
                     currentEvent = parentEvent.CurrentEvent.EventName;
             }
@@ -2653,7 +2653,7 @@ namespace WelvaTo.StateMachineDialogs
                 }
 
                 CurrentAction.Comments = Comments;
-                PostMediatorMessage(507, CurrentAction);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_ACTION_REQ, CurrentAction);
             }
             CleanUp();
 
@@ -2851,9 +2851,9 @@ namespace WelvaTo.StateMachineDialogs
                             {
                                 if (parent.CurrentEvent != null)
                                 {
-                                    var data1 = new AS_Data(eventData.FieldName, Utility.StringToDcsDataType(eventData.CurrentField.FieldType),
+                                    var fieldData = new AS_Data(eventData.FieldName, Utility.StringToDcsDataType(eventData.CurrentField.FieldType),
                                         DCS_DataObjectType.Event);
-                                    data = new AS_Event(parent.CurrentEvent.EventName, data1);
+                                    data = new AS_Event(parent.CurrentEvent.EventName, fieldData);
                                 }
                             }
                         }
@@ -2997,10 +2997,8 @@ namespace WelvaTo.StateMachineDialogs
 
             AS_Data dest = CreateCfgData(item);
             AS_Data src = CreateSrcData();
-            AS_Data data = new AS_DynamicData(dest, src, ActionAction)
+            return new AS_DynamicData(dest, src, ActionAction)
                 {IsEditable = item.Editable};
-
-            return data;
         }
 
         /// <summary>
@@ -3023,9 +3021,8 @@ namespace WelvaTo.StateMachineDialogs
                         srcList.Add(ed);
                     }
 
-                    var data = new AS_Event(item.CurrentEvent.EventName, srcList)
+                    return new AS_Event(item.CurrentEvent.EventName, srcList)
                         {ObjectType = DCS_DataObjectType.Event};
-                    return data;
                 }
             }
             else if (SelectedItem is SmEventFieldViewModel)
@@ -3042,9 +3039,8 @@ namespace WelvaTo.StateMachineDialogs
                         {
                             srcList.Add(ed);
                         }
-                        var data = new AS_Event(parent.CurrentEvent.EventName, srcList)
+                        return new AS_Event(parent.CurrentEvent.EventName, srcList)
                             {ObjectType = DCS_DataObjectType.Event};
-                        return data;
                     }
                 }
             }
@@ -3094,11 +3090,9 @@ namespace WelvaTo.StateMachineDialogs
                 switch (SystemDataType)
                 {
                     case AS_SystemDataType.Date:
-                        DateTime d = DateTime.Today;
-                        return d.ToString(Format);
+                        return DateTime.Today.ToString(Format);
                     case AS_SystemDataType.DateTime:
-                        DateTime dt = DateTime.Now;
-                        return dt.ToString(Format);
+                        return DateTime.Now.ToString(Format);
                     case AS_SystemDataType.Guid:
                         // Guid.ToString accepts only N, D, B, P or X. Any other format throws and
                         // falls back to the raw text.

@@ -21,14 +21,14 @@ namespace WelvaTo.StateMachineDialogs
         private List<AsPlcItem> _allPlcItems = new List<AsPlcItem>();
         private readonly List<AsCfgItem> _allCfgItems = new List<AsCfgItem>();
 
-        private ObservableCollection<AsEventField> _itemlist3 = new ObservableCollection<AsEventField>();
+        private ObservableCollection<AsEventField> _fieldsList = new ObservableCollection<AsEventField>();
 
         public ObservableCollection<AsEventField> FieldsList
         {
-            get { return _itemlist3; }
+            get { return _fieldsList; }
             set
             {
-                _itemlist3 = value;
+                _fieldsList = value;
                 OnPropertyChanged("FieldsList");
             }
         }
@@ -59,38 +59,38 @@ namespace WelvaTo.StateMachineDialogs
             }
         }
 
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
 
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
 
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
 
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
 
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
 
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }
@@ -700,10 +700,10 @@ namespace WelvaTo.StateMachineDialogs
         /// </summary>
         private bool CanOk()
         {
-            var found = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
+            var sourceOk = IsStaticText || (IsCfgItem && SelectedSource is AsCfgItem) || (IsPlcItem && SelectedSource is AsPlcItem) ||
                         (IsEventData && SelectedSource is SmEventFieldViewModel) || IsSystemData;
 
-            return SelectedItem != null && found;
+            return SelectedItem != null && sourceOk;
         }
 
         /// <summary>
@@ -868,7 +868,7 @@ namespace WelvaTo.StateMachineDialogs
         }
 
         /// <summary>
-        /// Order matters here. At line 803 SelectedItem still points to the field being left, so
+        /// Order matters here. Before the loop SelectedItem still points to the field being left, so
         /// its source is saved into DataList before SelectedItem moves to the new index. Only after
         /// that are the data type, the source lists and the stored source of the new field loaded.
         /// Moving the save after the loop would store the old field's inputs under the new field's
@@ -1113,8 +1113,7 @@ namespace WelvaTo.StateMachineDialogs
             foreach (var item in _allEvents)
             {
                 if (item == null || item.FieldsList == null || item.FieldsList.Count <= 0) continue;
-                var vm = new SmEventViewModel(item, "Entry", false);
-                EventSourceList.Add(vm);
+                EventSourceList.Add(new SmEventViewModel(item, "Entry", false));
             }
         }
 
@@ -1131,20 +1130,16 @@ namespace WelvaTo.StateMachineDialogs
                 switch (SystemDataType)
                 {
                     case AS_SystemDataType.Date:
-                        var date = DateTime.Today;
-                        val = date.ToString(Format);
+                        val = DateTime.Today.ToString(Format);
                         break;
                     case AS_SystemDataType.DateTime:
-                        var dateTime = DateTime.Now;
-                        val = dateTime.ToString(Format);
+                        val = DateTime.Now.ToString(Format);
                         break;
                     case AS_SystemDataType.Guid:
-                        var guid = Guid.NewGuid();
-                        val = guid.ToString(Format);
+                        val = Guid.NewGuid().ToString(Format);
                         break;
                     case AS_SystemDataType.Time:
-                        var time = DateTime.Now.ToString(Format);
-                        val = time;
+                        val = DateTime.Now.ToString(Format);
                         break;
                     default:
                         return Format;

@@ -60,17 +60,17 @@ namespace WelvaTo.StateMachineDialogs
         private bool _showRadioButton;
         private bool _addAnother;
 
-        private ObservableCollection<AsPlcItem> _itemslist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _itemslist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<AsEvent> _itemslist2 = new ObservableCollection<AsEvent>();
-        private ObservableCollection<SmEventViewModel> _itemlist3 = new ObservableCollection<SmEventViewModel>();
-        private ObservableCollection<string> _itemslist3 = new ObservableCollection<string>(); // Connection Components
+        private ObservableCollection<AsPlcItem> _plcItemsList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgItemsList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<AsEvent> _eventsList = new ObservableCollection<AsEvent>();
+        private ObservableCollection<SmEventViewModel> _eventDataItemsList = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<string> _componentsList = new ObservableCollection<string>(); // Connection Components
         private int _selectedItemIndex = -1;
         private int _selectedSourceIndex = -1;
 
-        private ObservableCollection<AsPlcItem> _sourcelist = new ObservableCollection<AsPlcItem>();
-        private ObservableCollection<AsCfgItem> _sourcelist1 = new ObservableCollection<AsCfgItem>();
-        private ObservableCollection<SmEventViewModel> _sourcelist2 = new ObservableCollection<SmEventViewModel>();
+        private ObservableCollection<AsPlcItem> _plcSourceList = new ObservableCollection<AsPlcItem>();
+        private ObservableCollection<AsCfgItem> _cfgSourceList = new ObservableCollection<AsCfgItem>();
+        private ObservableCollection<SmEventViewModel> _eventSourceList = new ObservableCollection<SmEventViewModel>();
 
         private bool _showSource;
         private bool _showCondition;
@@ -510,50 +510,50 @@ namespace WelvaTo.StateMachineDialogs
 
         public ObservableCollection<AsPlcItem> PlcItemsList
         {
-            get { return _itemslist; }
+            get { return _plcItemsList; }
             set
             {
-                _itemslist = value;
+                _plcItemsList = value;
                 OnPropertyChanged("PlcItemsList");
             }
         }
 
         public ObservableCollection<AsCfgItem> CfgItemsList
         {
-            get { return _itemslist1; }
+            get { return _cfgItemsList; }
             set
             {
-                _itemslist1 = value;
+                _cfgItemsList = value;
                 OnPropertyChanged("CfgItemsList");
             }
         }
 
         public ObservableCollection<AsEvent> EventsList
         {
-            get { return _itemslist2; }
+            get { return _eventsList; }
             set
             {
-                _itemslist2 = value;
+                _eventsList = value;
                 OnPropertyChanged("EventsList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventDataItemsList
         {
-            get { return _itemlist3; }
+            get { return _eventDataItemsList; }
             set
             {
-                _itemlist3 = value;
+                _eventDataItemsList = value;
                 OnPropertyChanged("EventDataItemsList");
             }
         }
 
         public ObservableCollection<string> ComponentsList
         {
-            get { return _itemslist3; }
+            get { return _componentsList; }
             set
             {
-                _itemslist3 = value;
+                _componentsList = value;
                 OnPropertyChanged("ComponentsList");
             }
         }
@@ -582,30 +582,30 @@ namespace WelvaTo.StateMachineDialogs
 
         public ObservableCollection<AsPlcItem> PlcSourceList
         {
-            get { return _sourcelist; }
+            get { return _plcSourceList; }
             set
             {
-                _sourcelist = value;
+                _plcSourceList = value;
                 OnPropertyChanged("PlcSourceList");
             }
         }
 
         public ObservableCollection<AsCfgItem> CfgSourceList
         {
-            get { return _sourcelist1; }
+            get { return _cfgSourceList; }
             set
             {
-                _sourcelist1 = value;
+                _cfgSourceList = value;
                 OnPropertyChanged("CfgSourceList");
             }
         }
 
         public ObservableCollection<SmEventViewModel> EventSourceList
         {
-            get { return _sourcelist2; }
+            get { return _eventSourceList; }
             set
             {
-                _sourcelist2 = value;
+                _eventSourceList = value;
                 OnPropertyChanged("EventSourceList");
             }
         }
@@ -1450,8 +1450,7 @@ namespace WelvaTo.StateMachineDialogs
                             dataSourceIsEnum = true;
                             // FindIndex returns -1 when the stored text is not among the enum
                             // values, which leaves no enum selected instead of throwing.
-                            var idx = ef.Enums.FindIndex(e => e == trigger.SrcData.StrData);
-                            SelectedEnum = idx;
+                            SelectedEnum = ef.Enums.FindIndex(e => e == trigger.SrcData.StrData);
                         }
                     }
 
@@ -1530,8 +1529,7 @@ namespace WelvaTo.StateMachineDialogs
                     SetCondition(data.Condition);
                     if (item.CurrentField.FieldType == "enum")
                     {
-                        var idx = item.CurrentField.Enums.FindIndex(e => e == data.SrcData.StrData);
-                        SelectedEnum = idx;
+                        SelectedEnum = item.CurrentField.Enums.FindIndex(e => e == data.SrcData.StrData);
                     }
                     else
                     {
@@ -1554,24 +1552,24 @@ namespace WelvaTo.StateMachineDialogs
 
             if (item is SmEventFieldViewModel)
             {
-                var temp = item as SmEventFieldViewModel;
+                var field = item as SmEventFieldViewModel;
                 
                 // Only leaf fields with no child fields can be a destination; event nodes and
                 // fields that have children clear the selection and hide the condition and source
                 // panels.
-                if (temp!= null && temp.CurrentField != null && temp.CurrentField.Fields.Count == 0)
+                if (field!= null && field.CurrentField != null && field.CurrentField.Fields.Count == 0)
                 {
                     // A field that has a ParentObject is nested and is handled like a non-leaf.
-                    if (temp.CurrentField.ParentObject == null)
+                    if (field.CurrentField.ParentObject == null)
                     {
                         SelectedItem = item;
-                        CurrentDataType = Utilities.Utility.StringToDcsDataType(temp.CurrentField.FieldType);
-                        if (temp.CurrentField.FieldType == "enum")
+                        CurrentDataType = Utilities.Utility.StringToDcsDataType(field.CurrentField.FieldType);
+                        if (field.CurrentField.FieldType == "enum")
                         {
                             IsStaticText = true;
                             ShowEnums = true;
                             EnumsList.Clear();
-                            foreach (string s in temp.CurrentField.Enums)
+                            foreach (string s in field.CurrentField.Enums)
                             {
                                 EnumsList.Add(s);
                             }
@@ -1590,7 +1588,7 @@ namespace WelvaTo.StateMachineDialogs
                         UpdateSourceList();
                         // This must run after UpdateSourceList so that a source already saved for
                         // this field in DataList replaces the defaults.
-                        PopulateFieldSource(temp);
+                        PopulateFieldSource(field);
                     }
                     else
                     {
@@ -1618,11 +1616,11 @@ namespace WelvaTo.StateMachineDialogs
         {
             if (current == null || previous == null)
                 return;
-            string currentStateMachine = string.Empty;
+            string currentEvent = string.Empty;
             if (current is SmEventViewModel)
             {
                 var smTree = current as SmEventViewModel;
-                currentStateMachine = smTree.CurrentEvent.EventName;
+                currentEvent = smTree.CurrentEvent.EventName;
             }
             else if (current is SmEventFieldViewModel)
             {
@@ -1630,20 +1628,20 @@ namespace WelvaTo.StateMachineDialogs
                 var eventTree = fieldTree.Parent as SmEventViewModel;
                 if(eventTree != null && eventTree.CurrentEvent != null)
                 {
-                    currentStateMachine = eventTree.CurrentEvent.EventName;
+                    currentEvent = eventTree.CurrentEvent.EventName;
                 }
             }
 
-            string previousStateMachine = string.Empty;
+            string previousEvent = string.Empty;
             var previousEventTree = previous.Parent as SmEventViewModel;
             if (previousEventTree != null && previousEventTree.CurrentEvent != null)
             {
-                previousStateMachine = previousEventTree.CurrentEvent.EventName;
+                previousEvent = previousEventTree.CurrentEvent.EventName;
             }
 
             // Moving to a field of a different event drops every pending field trigger, so
             // DataList only ever holds fields of one event.
-            if (currentStateMachine != previousStateMachine)
+            if (currentEvent != previousEvent)
             {
                 DataList.Clear();
             }
@@ -1667,11 +1665,11 @@ namespace WelvaTo.StateMachineDialogs
                 return;
 
             
-            AS_Data dataVm = CreateFieldData(field.CurrentField);
+            AS_Data destData = CreateFieldData(field.CurrentField);
             // Enum fields take the enum text at SelectedEnum.
             AS_Data srcData = field.CurrentField.FieldType == "enum" ? new AS_Data(field.CurrentField.Enums[SelectedEnum]) : CreateSrcData();
 
-            var dataTrigger = new AS_DataTrigger(dataVm, srcData, CurrentCondition);
+            var dataTrigger = new AS_DataTrigger(destData, srcData, CurrentCondition);
 
 
             // An existing entry for the same field is replaced in place, so a field appears in
@@ -1749,12 +1747,12 @@ namespace WelvaTo.StateMachineDialogs
             if (SelectedItem == null) return;
             if (SelectedItem is SmEventFieldViewModel)
             {
-                var val = SelectedItem as SmEventFieldViewModel;
-                if (val.CurrentField.FieldType == "enum")
+                var field = SelectedItem as SmEventFieldViewModel;
+                if (field.CurrentField.FieldType == "enum")
                 {
                     ShowEnums = true;
                     EnumsList.Clear();
-                    foreach (string s in val.CurrentField.Enums)
+                    foreach (string s in field.CurrentField.Enums)
                     {
                         EnumsList.Add(s);
                     }
@@ -2104,7 +2102,7 @@ namespace WelvaTo.StateMachineDialogs
                 if (CurrentTrigger != null)
                     CurrentTrigger.Comments = Comments;
 
-                PostMediatorMessage(510, CurrentTrigger);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_TRIGGER_REQ, CurrentTrigger);
             }
             CleanUp();
             // With "add another" the dialog stays open, so the collected field conditions are
@@ -2148,10 +2146,10 @@ namespace WelvaTo.StateMachineDialogs
                     var itemEvent = SelectedSource as SmEventFieldViewModel;
                     if (itemEvent != null)
                     {
-                        var stateMachine = itemEvent.Parent as SmEventViewModel;
-                        if (stateMachine != null && stateMachine.CurrentEvent != null)
+                        var parentEvent = itemEvent.Parent as SmEventViewModel;
+                        if (parentEvent != null && parentEvent.CurrentEvent != null)
                         {
-                            var data1 = new AS_Data
+                            var fieldData = new AS_Data
                                             {
                                                 Name =
                                                     itemEvent.
@@ -2159,7 +2157,7 @@ namespace WelvaTo.StateMachineDialogs
                                             };
                             // The event source refers to the chosen field by name only; its parent
                             // event gives the event name.
-                            data = new AS_Event(stateMachine.CurrentEvent.EventName, RemoveFromQueueSrc, data1);
+                            data = new AS_Event(parentEvent.CurrentEvent.EventName, RemoveFromQueueSrc, fieldData);
                         }
                     }
                     break;
@@ -2266,8 +2264,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 AS_Data data = CreatePlcData(item);
                 AS_Data srcData = CreateSrcData();
-                var trigger = new AS_DataTrigger(data, srcData, CurrentCondition);
-                return trigger;
+                return new AS_DataTrigger(data, srcData, CurrentCondition);
             }
 
             return null;
@@ -2280,8 +2277,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 AS_Data data = CreateCfgData(item);
                 AS_Data srcData = CreateSrcData();
-                var trigger = new AS_DataTrigger(data, srcData, CurrentCondition);
-                return trigger;
+                return new AS_DataTrigger(data, srcData, CurrentCondition);
             }
 
             return null;
@@ -2292,8 +2288,7 @@ namespace WelvaTo.StateMachineDialogs
             var item = SelectedItem as AsEvent;
             if (item != null)
             {
-                var evTrigger = new AS_EventTrigger(item.EventName, RemoveFromQueue, new List<AS_DataTrigger>());
-                return evTrigger;
+                return new AS_EventTrigger(item.EventName, RemoveFromQueue, new List<AS_DataTrigger>());
             }
 
             return null;
@@ -2308,7 +2303,7 @@ namespace WelvaTo.StateMachineDialogs
             {
                 // The entries are appended, so entries already in the parent list for the same
                 // field are not replaced.
-                PostMediatorMessage(510, dTrigger);
+                PostMediatorMessage(DCSMediatorMessageDefs.ADD_STM_TRIGGER_REQ, dTrigger);
             }
         }
 
@@ -2318,12 +2313,10 @@ namespace WelvaTo.StateMachineDialogs
             // A null or empty component name creates no trigger.
             if (!String.IsNullOrEmpty(item))
             {
-                var trigger = new AS_ConnectionTrigger(item, ConnectionState)
+                return new AS_ConnectionTrigger(item, ConnectionState)
                                   {
                                       Condition = CurrentCondition
                                   };
-
-                return trigger;
             }
 
             return null;
