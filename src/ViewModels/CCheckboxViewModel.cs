@@ -298,7 +298,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentItem != null && this.CurrentItem.ItemOriginX != x)
             {
                 this.CurrentItem.ItemOriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -307,7 +307,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentItem != null && this.CurrentItem.ItemOriginY != y)
             {
                 this.CurrentItem.ItemOriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -345,7 +345,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentItem != null && this.CurrentItem.FontSize != data)
             {
                 this.CurrentItem.FontSize = data;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 

@@ -358,7 +358,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentConnection != null && this.CurrentConnection.OriginX != x)
             {
                 this.CurrentConnection.OriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -367,7 +367,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentConnection != null && this.CurrentConnection.OriginY != y)
             {
                 this.CurrentConnection.OriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -402,7 +402,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentConnection != null && this.CurrentConnection.FontSize != data)
             {
                 this.CurrentConnection.FontSize = data;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 

@@ -38,7 +38,7 @@ namespace WelvaTo.ViewModels
                 if (this.CurrentFrame != null && this.CurrentFrame.Width != value)
                 {
                     this.CurrentFrame.Width = value;
-                    PostMediatorMessage(207, null);
+                    PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                 }
             }
         }
@@ -53,7 +53,7 @@ namespace WelvaTo.ViewModels
                 if (this.CurrentFrame != null && this.CurrentFrame.Height != value)
                 {
                     this.CurrentFrame.Height = value;
-                    PostMediatorMessage(207, null);
+                    PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                 }
             }
         }
@@ -77,7 +77,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentFrame != null && this.CurrentFrame.OriginX != x)
             {
                 this.CurrentFrame.OriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -86,7 +86,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentFrame != null && this.CurrentFrame.OriginY != y)
             {
                 this.CurrentFrame.OriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -196,7 +196,7 @@ namespace WelvaTo.ViewModels
                 if (this.CurrentItem != null && this.CurrentItem.FontSize != value)
                 {
                     this.CurrentItem.FontSize = value;
-                    PostMediatorMessage(207, null);
+                    PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                 }
             }
         }
@@ -248,7 +248,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentItem != null && this.CurrentItem.OriginX != x)
             {
                 this.CurrentItem.OriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -257,7 +257,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentItem != null && this.CurrentItem.OriginY != y)
             {
                 this.CurrentItem.OriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 

@@ -161,7 +161,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentImage != null && this.CurrentImage.OriginX != x)
             {
                 this.CurrentImage.OriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -170,7 +170,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentImage != null && this.CurrentImage.OriginY != y)
             {
                 this.CurrentImage.OriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -179,7 +179,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentImage != null && this.CurrentImage.Width != width)
             {
                 this.CurrentImage.Width = width;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -188,7 +188,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentImage != null && this.CurrentImage.Height != height)
             {
                 this.CurrentImage.Height = height;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -197,7 +197,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentImage != null && this.CurrentImage.ImageSource != data)
             {
                 this.CurrentImage.ImageSource = data;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 

@@ -274,7 +274,7 @@ namespace WelvaTo.ViewModels
                 // Assigns whatever is given, including empty text. The "Group1" substitution
                 // happens only in the constructor.
                 this.CurrentLabel.Text = data;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -284,7 +284,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentLabel != null && this.CurrentLabel.OriginX != x)
             {
                 this.CurrentLabel.OriginX = x;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -293,7 +293,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentLabel != null && this.CurrentLabel.OriginY != y)
             {
                 this.CurrentLabel.OriginY = y;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
@@ -329,7 +329,7 @@ namespace WelvaTo.ViewModels
             if (this.CurrentLabel != null && this.CurrentLabel.FontSize != data)
             {
                 this.CurrentLabel.FontSize = data;
-                PostMediatorMessage(207, null);
+                PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
             }
         }
 
