@@ -145,13 +145,13 @@ namespace WelvaTo.ViewModels
             // Subscribes to the message IDs handled in OnMediatorMessageReceived: 201 and 202 for
             // a layout, 301 and 302 for a tab selection or move, 403 for a rename, 207 for a
             // layout change and 103 for a language change.
-            MediatorRegister(201);
-            MediatorRegister(202);
+            MediatorRegister((int)DCSMessageID.NewLayout);
+            MediatorRegister((int)DCSMessageID.UILayoutReady);
             MediatorRegister(301);
             MediatorRegister(302);
             MediatorRegister(403);
-            MediatorRegister(207);
-            MediatorRegister(103);
+            MediatorRegister(MediatorMessages.LAYOUTDESIGNDATACHANGE);
+            MediatorRegister((int)DCSMessageID.LanguageChanged);
         }
         
         private void LoadStrings()
@@ -175,7 +175,7 @@ namespace WelvaTo.ViewModels
             {
                 // 201 opens a new layout, whose tab list is reset. 202 loads an existing layout's
                 // tabs. AddNewLayout is set first because LoadTabs branches on it.
-                case 201:
+                case (int)DCSMessageID.NewLayout:
                     AddNewLayout = true;
                     var newLayout = message.MessageContents as DCSUILayout;
                     if (newLayout != null)
@@ -184,7 +184,7 @@ namespace WelvaTo.ViewModels
                         LoadTabs();
                     }
                     return;
-                case 202:
+                case (int)DCSMessageID.UILayoutReady:
                     AddNewLayout = false;
                     var currentLayout = message.MessageContents as DCSUILayout;
                     if (currentLayout != null)
@@ -242,7 +242,7 @@ namespace WelvaTo.ViewModels
                         }
                     }
                     // Posted whether or not a move happened.
-                    PostMediatorMessage(207, null);
+                    PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                     return;
                 case 403:
                     var tab = message.MessageContents as DCSUITab;
@@ -253,14 +253,14 @@ namespace WelvaTo.ViewModels
                         // The list renames a copy; the layout's own tab takes the name.
                         foreach (var layoutTab in _tabsList.Where(t => t.Name == tab.Name))
                             layoutTab.DisplayName = tab.DisplayName;
-                        PostMediatorMessage(207, null);
+                        PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                     }
                     return;
-                case 207:
+                case MediatorMessages.LAYOUTDESIGNDATACHANGE:
                     // Every change of the layout is written to the project file.
                     PostMediatorMessage((int)DCSMessageID.LayoutChanged, CurrentLayout);
                     return;
-                case 103:
+                case (int)DCSMessageID.LanguageChanged:
                     var ci = message.MessageContents as CultureInfo;
                     if (ci != null)
                     {
@@ -375,7 +375,7 @@ namespace WelvaTo.ViewModels
             }
             // Listeners receive the index the tab had before it was removed.
             PostMediatorMessage(402, tabIndex);
-            PostMediatorMessage(207, null);
+            PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
         }
 
         private void ConfirmationDialog_Closed(object sender, EventArgs e)
@@ -449,7 +449,7 @@ namespace WelvaTo.ViewModels
             SelectedTab = newTab;
             SelectedTabIndex = TabCollection.Count - 1;
 
-            PostMediatorMessage(207, null);
+            PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
         }
 
         void ShowUserInputDialog()

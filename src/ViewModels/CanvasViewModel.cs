@@ -176,7 +176,7 @@ namespace WelvaTo.ViewModels
                         CurrentTab.Items.RemoveAt(index);
                     }
                     SelectedItem = null;
-                    PostMediatorMessage(207, null);
+                    PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
                     break;
                 case (int)DCSMessageIdEnum.DCS_ALIGN_TOP:
                     // The elements take the top of the highest of them; each posts 207 as it moves.
@@ -286,7 +286,7 @@ namespace WelvaTo.ViewModels
             }
             CurrentTab.Items.Add(item);
             Items.Add(CreateItem(item));
-            PostMediatorMessage(207, null);
+            PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
         }
 
         private void AddLabel(int x, int y)
@@ -336,7 +336,7 @@ namespace WelvaTo.ViewModels
             }
             CurrentTab.BackgroundImage = image;
             BackgroundChanged();
-            PostMediatorMessage(207, null);
+            PostMediatorMessage(MediatorMessages.LAYOUTDESIGNDATACHANGE, null);
         }
 
         private void BackgroundChanged()
