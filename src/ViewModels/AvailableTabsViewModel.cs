@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using ASWpfAppNavigator;
 using DCSUIComponent;
+using DCS_Common.UIManager;
 using WelvaTo.Behavior;
 using WelvaTo.DataAccessLayer;
 using WelvaTo.Dialogs;
@@ -124,13 +125,13 @@ namespace WelvaTo.ViewModels
 
             ViewDblClickCommand = new RelayCommand<string>(ViewDblClickCommandExecute);
 
-            MediatorRegister(201);
+            MediatorRegister((int)DCSMessageID.NewLayout);
             MediatorRegister(200);
-            MediatorRegister(202);
+            MediatorRegister((int)DCSMessageID.UILayoutReady);
             MediatorRegister(401);
             MediatorRegister(402);
             MediatorRegister(301);
-            MediatorRegister(103);
+            MediatorRegister((int)DCSMessageID.LanguageChanged);
            
         }
 
@@ -148,7 +149,7 @@ namespace WelvaTo.ViewModels
         protected override void OnMediatorMessageReceived(MediatorMessage message)
         {
             //Open the already created Layout to edit it
-            if (message.MessageID == 200 || message.MessageID == 201 || message.MessageID == 202)
+            if (message.MessageID == 200 || message.MessageID == (int)DCSMessageID.NewLayout || message.MessageID == (int)DCSMessageID.UILayoutReady)
             {
                 var layout = message.MessageContents as DCSUILayout;
                 if (layout != null)
@@ -191,7 +192,7 @@ namespace WelvaTo.ViewModels
                     Selected = vm;
                 }
             }
-            else if (message.MessageID == 103)
+            else if (message.MessageID == (int)DCSMessageID.LanguageChanged)
             {
                 var info = message.MessageContents as CultureInfo;
                 if (info != null)
