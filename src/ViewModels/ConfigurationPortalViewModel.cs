@@ -14,6 +14,7 @@ using WelvaTo.Utilities;
 using WAIASDCSStringsLibrary;
 using WAIASDCSUIManager;
 using DCSUIComponent;
+using DCS_Common;
 using DCS_Common.UIManager;
 
 namespace WelvaTo.ViewModels
@@ -215,8 +216,8 @@ namespace WelvaTo.ViewModels
             LoadStrings();
 
             // Register mediator: design time project changed, language changed.
-            MediatorRegister(600);
-            MediatorRegister(103);
+            MediatorRegister((int)DCSMessageID.ProjectSelection);
+            MediatorRegister((int)DCSMessageID.LanguageChanged);
             GoBackCommand = new RelayCommand<string>(OnBackToParentView);
             AddCommand = new RelayCommand((p) => OnAdd(), (p) => CanAdd());
             EditCommand = new RelayCommand((p) => OnEdit(), (p) => CanEdit());
@@ -264,7 +265,7 @@ namespace WelvaTo.ViewModels
         protected override void OnMediatorMessageReceived(MediatorMessage message)
         {
             // Design time project changed
-            if (message.MessageID == 600)
+            if (message.MessageID == (int)DCSMessageID.ProjectSelection)
             {
                 // Message 600 carries the project selected at design time. The project's items are
                 // then read from <ProjectName>.xml in the DCS files folder.
@@ -299,7 +300,7 @@ namespace WelvaTo.ViewModels
             }
 
             // Change language
-            else if (message.MessageID == 103)
+            else if (message.MessageID == (int)DCSMessageID.LanguageChanged)
             {
                 System.Globalization.CultureInfo info = message.MessageContents as System.Globalization.CultureInfo;
                 if (info != null)
@@ -518,7 +519,7 @@ namespace WelvaTo.ViewModels
             }
 
             // Navigate to view
-            PostMediatorMessage(101, "StateMachineDesignViewState");
+            PostMediatorMessage((int)DCSMessageID.ViewStateChange, "StateMachineDesignViewState");
         }
 
         private void ShowUnsavedChangesDialog()
@@ -575,7 +576,7 @@ namespace WelvaTo.ViewModels
             }
 
             // Navigate to view
-            PostMediatorMessage(101, "StateMachineDesignViewState");
+            PostMediatorMessage((int)DCSMessageID.ViewStateChange, "StateMachineDesignViewState");
         }
         #endregion // Back to parent view
 
@@ -734,7 +735,7 @@ namespace WelvaTo.ViewModels
             PostMediatorMessage((int)DCSMessageID.SaveProject, null);
 
             // Data items rework
-            PostMediatorMessage(700, null);
+            PostMediatorMessage((int)DCSMessageIdEnum.DCS_POPULATE_TREE, null);
         }
 
         #endregion // Save Configuration
