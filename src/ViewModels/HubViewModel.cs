@@ -16,12 +16,6 @@ namespace WelvaTo.ViewModels
     {
         #region Variables
 
-        /// <summary>
-        /// Message ID for switching the main view state; the view-state name is sent as the
-        /// content.
-        /// </summary>
-        private const int ChangeViewStateMessage = 101;
-
         string _visualStateName;
 
         #endregion Variables
@@ -207,7 +201,7 @@ namespace WelvaTo.ViewModels
 
         public void OnStateMachineCommand()
         {
-            PostMediatorMessage(ChangeViewStateMessage, "StateMachineDesignViewState");
+            PostMediatorMessage(MediatorMessages.CHANGESTATE, "StateMachineDesignViewState");
         }
 
         private bool CanExecuteLayoutCommand()
@@ -218,7 +212,7 @@ namespace WelvaTo.ViewModels
 
         public void OnLayoutCommand()
         {
-            PostMediatorMessage(ChangeViewStateMessage, "LayoutDesignViewState");
+            PostMediatorMessage(MediatorMessages.CHANGESTATE, "LayoutDesignViewState");
         }
         #endregion Methods
 
