@@ -221,9 +221,8 @@ namespace WelvaTo.ViewModels
                 return;
             }
             ViewModelList.Clear();
-            var currentLayout = SelectedLayout.Tabs;
 
-            foreach (var tab in currentLayout)
+            foreach (var tab in SelectedLayout.Tabs)
             {
                 TabViewModel tabViewModel = new TabViewModel(tab);
                 ViewModelList.Add(tabViewModel);
@@ -325,7 +324,7 @@ namespace WelvaTo.ViewModels
             {
                 return;
             }
-            var existing = _vmlist.Any(i_I => i_I.CurrentTab != null && i_I.CurrentTab.Id == vm.CurrentTab.Id);
+            var existing = _vmlist.Any(tab => tab.CurrentTab != null && tab.CurrentTab.Id == vm.CurrentTab.Id);
             if (!existing)
             {
                 var copy = new TabViewModel();

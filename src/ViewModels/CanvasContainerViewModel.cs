@@ -62,7 +62,7 @@ namespace WelvaTo.ViewModels
             get { return _currentLayout != null ? _currentLayout.Name : string.Empty; }
         }
 
-        public List<DCSUITab> TabsLsist
+        public List<DCSUITab> TabsList
         {
             get { return _tabsList; }
             set
@@ -135,8 +135,8 @@ namespace WelvaTo.ViewModels
             VisualStateName = "CanvasViewState";
 
             // Prompts and captions are resolved in the language returned by the utility.
-            var ci = Utility.GetLanguageCode();
-            CurrentCulture = new CultureInfo(ci);
+            var languageCode = Utility.GetLanguageCode();
+            CurrentCulture = new CultureInfo(languageCode);
             LoadStrings();
 
             DeleteCommand = new RelayCommand<string>(OnDeleteTab);
