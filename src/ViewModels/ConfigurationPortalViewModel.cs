@@ -346,12 +346,12 @@ namespace WelvaTo.ViewModels
             var index = ViewModelList.IndexOf(SelectedCfgItem);
             if (index != -1)
             {
-                bool istUsed = IsConfigItemInUseByStateMachine(oldItemName);
-                bool isInUsed = IsConfigItemInUseByLayout(oldItemName);
+                bool isUsedByStateMachine = IsConfigItemInUseByStateMachine(oldItemName);
+                bool isUsedByLayout = IsConfigItemInUseByLayout(oldItemName);
 
                 // The combined case must be tested first. Otherwise the single-source branches
                 // below would return early and only one user would be named in the message.
-                if (istUsed && isInUsed)
+                if (isUsedByStateMachine && isUsedByLayout)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture)
                                         + " , "
@@ -359,13 +359,13 @@ namespace WelvaTo.ViewModels
                     ShowEditInUsedItemMessage(oldItemName, used);
                     return;
                 }
-                if (istUsed)
+                if (isUsedByStateMachine)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture);
                     ShowEditInUsedItemMessage(oldItemName, used);
                     return;
                 }
-                if (isInUsed)
+                if (isUsedByLayout)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
                     ShowEditInUsedItemMessage(oldItemName, used);
@@ -409,10 +409,10 @@ namespace WelvaTo.ViewModels
             {
                 var itemName = ViewModelList[index].ItemName;
 
-                bool istUsed = IsConfigItemInUseByStateMachine(itemName);
-                bool isInUsed = IsConfigItemInUseByLayout(itemName);
+                bool isUsedByStateMachine = IsConfigItemInUseByStateMachine(itemName);
+                bool isUsedByLayout = IsConfigItemInUseByLayout(itemName);
 
-                if (istUsed && isInUsed)
+                if (isUsedByStateMachine && isUsedByLayout)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture)
                                         + " , "
@@ -420,13 +420,13 @@ namespace WelvaTo.ViewModels
                     ShowConfigItemInUseMessage(itemName, used);
                     return;
                 }
-                if (istUsed)
+                if (isUsedByStateMachine)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_StateMachine", this.CurrentCulture);
                     ShowConfigItemInUseMessage(itemName, used);
                     return;
                 }
-                if (isInUsed)
+                if (isUsedByLayout)
                 {
                     var used = StringsHelper.LoadLocalizedString("DCS_Layout", this.CurrentCulture);
                     ShowConfigItemInUseMessage(itemName, used);
@@ -1250,8 +1250,7 @@ namespace WelvaTo.ViewModels
                 return true;
             }
 
-            bInUsed = InUsedByTriggers(trans.triggerList, name);
-            return bInUsed;
+            return InUsedByTriggers(trans.triggerList, name);
         }
 
         private DcsProject _currentProject;
