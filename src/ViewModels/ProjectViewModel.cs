@@ -486,8 +486,7 @@ namespace WelvaTo.ViewModels
 
 
       CurrentProject = obj;
-      DCSUIManager uiManager = DCSUIManager.Instance;
-      uiManager.SetCurrentProject(obj);
+      DCSUIManager.Instance.SetCurrentProject(obj);
 
       // A cleared selection only resets the manager. Nothing is posted, so listeners keep their
       // last project until another selection arrives.
@@ -558,7 +557,7 @@ namespace WelvaTo.ViewModels
       string name = string.Empty;
       string cellId = string.Empty;
       string comments = string.Empty;
-      bool migrate = false;
+      bool notMigrate = false;
       string selectedProjectName = string.Empty;
       string pathToExtractSystemInfo = string.Empty;
 
@@ -569,7 +568,7 @@ namespace WelvaTo.ViewModels
         name = projectViewModel.FieldValue1;
         cellId = projectViewModel.FieldValue2;
         comments = projectViewModel.FieldValue3;
-        migrate = projectViewModel.NotMigrate;
+        notMigrate = projectViewModel.NotMigrate;
         selectedProjectName = projectViewModel.SelectedProject;
         pathToExtractSystemInfo = projectViewModel.SystemExtractFilePath;
       }
@@ -595,10 +594,10 @@ namespace WelvaTo.ViewModels
       {
         CurrentProject = new DcsProject(name, cellId){FilePath = DcsFilePath, Comments = comments };
         CurrentProject.ConfigurationItems = new AsCfgItemCollection();
-        // When migrate is false, the new project starts with the configuration items of the
+        // When notMigrate is false, the new project starts with the configuration items of the
         // project picked in the dialog. The items are added one by one into a fresh collection, so
         // the source collection is never swapped in.
-        if (!migrate)
+        if (!notMigrate)
         {
           var vm = ViewModelList.FirstOrDefault(p => p.CurrentProject.ProjectName == selectedProjectName);
 
@@ -640,11 +639,11 @@ namespace WelvaTo.ViewModels
 
       // Save As copies whatever is on disk for the selected project, not the in-memory state.
       // Unsaved edits are not carried into the copy.
-      DcsProject result2 = SaveAsProject(name, cellId, comments);
+      DcsProject savedProject = SaveAsProject(name, cellId, comments);
 
-      if (result2 != null)
+      if (savedProject != null)
       {
-        var vm = new ProjectViewModel(result2);
+        var vm = new ProjectViewModel(savedProject);
         ViewModelList.Add(vm);
         Selected = vm;
       }
@@ -744,14 +743,13 @@ namespace WelvaTo.ViewModels
       // are built. The source is therefore always read from that folder.
       Selected.CurrentProject.FilePath = DcsFilePath;
 
-      // Despite its name, this is the source file being copied. The new file name below is the
-      // destination.
-      string dstFileName = (Selected.CurrentProject.FilePath + "\\" + 
+      // The source file being copied. The new file name below is the destination.
+      string srcFileName = (Selected.CurrentProject.FilePath + "\\" + 
         Selected.CurrentProject.ProjectName + ".xml");
 
       string newFileName = (Selected.CurrentProject.FilePath + "\\" + name + ".xml");
 
-      DcsProject project = _uiManager.ReadProjectFile(dstFileName);
+      DcsProject project = _uiManager.ReadProjectFile(srcFileName);
 
       if (project != null)
       {
