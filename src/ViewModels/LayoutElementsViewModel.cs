@@ -95,21 +95,21 @@ namespace WelvaTo.ViewModels
             // The project is read back from the folder the projects are written to, by name, e.g.
             // "Line1" gives <DCS files folder>\Line1.xml.
             var fileName = Path.Combine(destinationDir, ProjectName + ".xml");
-            DcsProject opendProject = DCSUIManager.Instance.ReadProjectFile(fileName);
+            DcsProject openedProject = DCSUIManager.Instance.ReadProjectFile(fileName);
             // When the file cannot be read or has no snapshot, the lists from the previous project
             // stay in place.
-            if (opendProject != null && opendProject.SystemSnapshot != null)
+            if (openedProject != null && openedProject.SystemSnapshot != null)
             {
-                _activeComponents = opendProject.SystemSnapshot.Components;
-                _allEvents = opendProject.SystemSnapshot.Events;
-                _allPlcItems = opendProject.SystemSnapshot.PlcItems;
+                _activeComponents = openedProject.SystemSnapshot.Components;
+                _allEvents = openedProject.SystemSnapshot.Events;
+                _allPlcItems = openedProject.SystemSnapshot.PlcItems;
                 AsPlcItemComparer comparer = new AsPlcItemComparer();
                 // Sorts the snapshot's own lists in place, so the project object holding them sees
                 // the new order too.
                 _allPlcItems.Sort(comparer);
-                _allCfgItems = opendProject.ConfigurationItems;
-                AsCfgItemComparer comparer1 = new AsCfgItemComparer();
-                _allCfgItems.Sort(comparer1);
+                _allCfgItems = openedProject.ConfigurationItems;
+                AsCfgItemComparer cfgComparer = new AsCfgItemComparer();
+                _allCfgItems.Sort(cfgComparer);
             }
         }
 
