@@ -57,8 +57,7 @@ namespace AttachedCommandBehavior
             generator.Emit(OpCodes.Pop);
             generator.Emit(OpCodes.Ret);
 
-            Delegate del = dynMethod.CreateDelegate(eventHandlerType, methodInvoker);
-            return del;
+            return dynMethod.CreateDelegate(eventHandlerType, methodInvoker);
         }
     }
 }

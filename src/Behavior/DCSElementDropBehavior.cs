@@ -38,7 +38,7 @@ namespace WelvaTo.Behavior
                 Grid grid = sender as Grid;
                 if (grid != null)
                 {
-                    Point point = e.GetPosition(grid as IInputElement);
+                    Point point = e.GetPosition(grid);
                     IDropable dropVM = this.AssociatedObject.DataContext as IDropable;
                     if (dropVM != null)
                     {
@@ -75,7 +75,7 @@ namespace WelvaTo.Behavior
                 this.SetDragDropEffects(e);
                 if (this._adorner != null)
                 {
-                    Point position = e.GetPosition(uielement as IInputElement);
+                    Point position = e.GetPosition(uielement);
                     this._adorner.Update(position);
                 }
             }

@@ -107,10 +107,9 @@ namespace WelvaTo.ViewModels
             switch (message.MessageID)
             {
                 case (int)DCSMessageIdEnum.DCS_SELECTION_FIRED:
-                    CItemViewModel item = message.MessageContents as CItemViewModel;
                     // A message whose content is not a CItemViewModel clears the selection, since
                     // the failed cast gives null.
-                    SelectedItem = item;
+                    SelectedItem = message.MessageContents as CItemViewModel;
                     break;
 
                 case (int)DCSMessageIdEnum.DCS_BACKGROUNDIMAGE_CHANGED:

@@ -518,8 +518,7 @@ namespace WelvaTo.ViewModels
             {
                 // Contents that are not a CItemViewModel become null, which clears the panel the
                 // same way as an explicit null selection.
-                CItemViewModel selectedItem = message.MessageContents as CItemViewModel;
-                SelectedItem = selectedItem;
+                SelectedItem = message.MessageContents as CItemViewModel;
             }
         }
 
