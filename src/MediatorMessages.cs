@@ -41,11 +41,3 @@ namespace WelvaTo.Mediator
         UPDATE_SELECTED_ITEM = 800
     }
 }
-
-namespace WelvaTo.DataAccessLayer
-{
-}
-
-namespace WelvaTo.Exceptions
-{
-}

@@ -1,7 +1,6 @@
 using ASWpfAppNavigator;
 using System.Collections.ObjectModel;
 using System.Windows;
-using WelvaTo.Exceptions;
 using WelvaTo.Utilities;
 using WelvaTo.ViewModels;
 using WAIASDCSStringsLibrary;

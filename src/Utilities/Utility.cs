@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DCSUIComponent;
-using WelvaTo.DataAccessLayer;
 
 namespace WelvaTo.Utilities
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using ASWpfAppNavigator;
 using DCSUIComponent;
 using WelvaTo.Behavior;
-using WelvaTo.DataAccessLayer;
 using WelvaTo.Dialogs;
 using System.Globalization;
 using WelvaTo.Utilities;
