@@ -60,14 +60,12 @@ namespace WelvaTo.Utilities
         {
             // Always moves with transitions; the result is false when no state by that name is
             // found.
-            bool ret = VisualStateManager.GoToState(i_Ctrl, i_Propertyname, true);
-            return ret;
+            return VisualStateManager.GoToState(i_Ctrl, i_Propertyname, true);
         }
 
         public static bool GoToElementState(FrameworkElement i_FrameworkElement, string i_Propertyname)
         {
-            bool ret = VisualStateManager.GoToElementState(i_FrameworkElement, i_Propertyname, true);
-            return ret;
+            return VisualStateManager.GoToElementState(i_FrameworkElement, i_Propertyname, true);
         }
     }
 }

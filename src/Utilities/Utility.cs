@@ -162,8 +162,7 @@ namespace WelvaTo.Utilities
             ms.Write(imageBytes, 0, imageBytes.Length);
             // The stream is left open because GDI+ images read from their source stream for their
             // whole lifetime.
-            System.Drawing.Image image = System.Drawing.Image.FromStream(ms, true);
-            return image;
+            return System.Drawing.Image.FromStream(ms, true);
         }
 
         public static string ImageToString(System.Drawing.Image i_Image)
