@@ -29,7 +29,7 @@ namespace WelvaTo.Utilities
             double renderHeight = actualHeight * scale;
             double renderWidth = actualWidth * scale;
             // Sizes are cut to whole pixels, not rounded; 100.7 becomes 100.
-            var actualSize = new RenderTargetBitmap(
+            var bitmap = new RenderTargetBitmap(
                   (int)renderWidth, (int)renderHeight,
                           96, 96,
                           PixelFormats.Pbgra32);
@@ -46,10 +46,10 @@ namespace WelvaTo.Utilities
                     new Rect(new System.Windows.Point(0, 0),
                         new System.Windows.Point(actualWidth, actualHeight)));
             }
-            actualSize.Render(drawingVisual);
+            bitmap.Render(drawingVisual);
 
             var stream = new MemoryStream();
-            var encoder = new PngBitmapEncoder {Frames = {BitmapFrame.Create(actualSize)}};
+            var encoder = new PngBitmapEncoder {Frames = {BitmapFrame.Create(bitmap)}};
             encoder.Save(stream);
 
             return stream.ToArray();

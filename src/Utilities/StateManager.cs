@@ -56,16 +56,16 @@ namespace WelvaTo.Utilities
                                                     }
                                                 }));
 
-        public static bool GoToState(Control i_Ctrl, string i_Propertyname)
+        public static bool GoToState(Control i_Ctrl, string i_StateName)
         {
             // Always moves with transitions; the result is false when no state by that name is
             // found.
-            return VisualStateManager.GoToState(i_Ctrl, i_Propertyname, true);
+            return VisualStateManager.GoToState(i_Ctrl, i_StateName, true);
         }
 
-        public static bool GoToElementState(FrameworkElement i_FrameworkElement, string i_Propertyname)
+        public static bool GoToElementState(FrameworkElement i_FrameworkElement, string i_StateName)
         {
-            return VisualStateManager.GoToElementState(i_FrameworkElement, i_Propertyname, true);
+            return VisualStateManager.GoToElementState(i_FrameworkElement, i_StateName, true);
         }
     }
 }
