@@ -15,11 +15,11 @@ namespace WelvaTo.Configuration
         private string _defaultValue;
         private bool _isEditable;
 
-        public ConfigItemViewModel(int num)
+        public ConfigItemViewModel(int rowNumber)
         {
             // The row number is kept as a string, so sorting by Count would compare text, for
             // example "10" before "9".
-            Count = num.ToString();
+            Count = rowNumber.ToString();
             // New items start as STRING.
             ValueType = "STRING";
         }
