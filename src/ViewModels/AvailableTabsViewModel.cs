@@ -6,7 +6,6 @@ using ASWpfAppNavigator;
 using DCSUIComponent;
 using DCS_Common.UIManager;
 using WelvaTo.Behavior;
-using WelvaTo.DataAccessLayer;
 using WelvaTo.Dialogs;
 using System.Globalization;
 using WelvaTo.Utilities;
